@@ -1,0 +1,59 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Sweeps the target left and right between plus and minus twice its x scale.
+/// </summary>
+public class PrecisionTargetScript : MonoBehaviour {
+
+    private float leftX;
+    private float rightX;
+    private float moveSpeed;
+
+	public void CalculateBounds()
+    {
+        // Bounds scale with size, e.g. scale 1.5 gives a range from -3 to 3.
+        rightX = transform.localScale.x * 2f;
+
+        leftX = -rightX;
+
+        // Step is taken from the frame time at this call and then reused every frame, so speed
+        // depends on the frame rate at start.
+        moveSpeed = rightX / 2f * Time.deltaTime;
+
+        StartCoroutine(MoveTargetToLeft());
+	}
+
+    /// <summary>
+    /// The two coroutines start each other in turn, so the sweep never ends while the object is
+    /// active.
+    /// </summary>
+    IEnumerator MoveTargetToLeft()
+    {
+        while (transform.position.x > leftX)
+        {
+            transform.position = Vector3.MoveTowards(transform.position, new Vector3(leftX, transform.position.y, 1f), moveSpeed);
+            yield return null;
+        }
+
+        StartCoroutine(MoveTargetToRight());
+
+
+    }
+
+    IEnumerator MoveTargetToRight()
+    {
+ 
+        while (transform.position.x < rightX)
+        {
+            transform.position = Vector3.MoveTowards(transform.position, new Vector3(rightX, transform.position.y, 1f), moveSpeed);
+            yield return null;
+        }
+
+        StartCoroutine(MoveTargetToLeft());
+
+
+    }
+
+
+}
