@@ -33,6 +33,7 @@ public class gunflash : MonoBehaviour
 	
     public void firesprite()
     {
+		StartCoroutine("firespritewait");
     }
 	
 	/// <summary>

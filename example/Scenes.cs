@@ -1,0 +1,15 @@
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    /// <summary>The scenes the host can load: by build index, as the scripts load them, and by name.</summary>
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            SceneManager.Register(0, "Loading", LoadingScene.Build);
+            SceneManager.Register(1, "Menu", MenuScene.Build);
+            SceneManager.Register(2, "Range", RangeScene.Build);
+        }
+    }
+}

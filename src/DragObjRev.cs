@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DragObjRev : MonoBehaviour {
+
+	public static bool animRun;
+	public static bool prstDole;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DragObject : MonoBehaviour {
+
+	public static bool animRun;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class chamber3d : MonoBehaviour {
+
+	public static bool prstDole;
+	public static bool spinTap;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class clip_script_MG : MonoBehaviour {
+
+	public static bool clip;
+}

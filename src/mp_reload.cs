@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class mp_reload : MonoBehaviour {
+
+	public static bool mp_OnceReloaded;
+}

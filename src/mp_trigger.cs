@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class mp_trigger : MonoBehaviour {
+
+	public static int P;
+}
