@@ -28,8 +28,7 @@ namespace Example
             output?.WriteLine("> " + line);
             string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             Dictionary<GameObject, Seen> before = Snapshot();
-            int scene = Application.loadedLevel;
-            string sceneName = Application.loadedLevelName;
+            int loads = Engine.Log.Count(l => l.StartsWith("[scene]"));
             try
             {
                 if (!Run(w)) output?.WriteLine("  unknown command: " + w[0]);
@@ -38,7 +37,7 @@ namespace Example
             {
                 output?.WriteLine("  " + e.Message);
             }
-            if (scene != Application.loadedLevel || sceneName != Application.loadedLevelName) Loaded();
+            if (loads != Engine.Log.Count(l => l.StartsWith("[scene]"))) Loaded();
             else Changes(before);
         }
 
@@ -224,10 +223,9 @@ namespace Example
             return false;
         }
 
-        /// <summary>After a scene load: the scene and the texts it shows.</summary>
+        /// <summary>After a scene load: the texts the scene shows.</summary>
         void Loaded()
         {
-            output?.WriteLine("  scene " + Application.loadedLevel + " (" + Application.loadedLevelName + ") loaded");
             foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
             {
                 string text = g.GetComponent<Text>()?.text;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -24,6 +25,9 @@ static class Fresh
         }
     }
 
+    /// <summary>The game's statics as their initializers set them, read before any test runs the game.</summary>
+    static Dictionary<FieldInfo, object> initial;
+
     public static string LevelFile => Path.Combine(ServerDir, "18", "items", "LevelInfo50LVLS", "LevelInfo50LVLS.xml");
 
     public static Host Start(bool server = true)
@@ -31,12 +35,18 @@ static class Fresh
         string dir = Path.Combine(Path.GetTempPath(), "range-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         Environment.SetEnvironmentVariable("GAME_SERVER_BASE", server ? "file:" + ServerDir : null);
-        foreach (Type t in typeof(LevelManagerScript).Assembly.GetTypes().Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters))
-        {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
-        }
+        return Launch();
+    }
+
+    /// <summary>A new launch of the game on the same data folder (what a restart keeps).</summary>
+    public static Host Launch()
+    {
+        initial ??= typeof(LevelManagerScript).Assembly.GetTypes()
+            .Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+        foreach (KeyValuePair<FieldInfo, object> f in initial)
+            f.Key.SetValue(null, f.Value is Array a ? a.Clone() : f.Value);
         Engine.Reset(1);
         Engine.Output = null;
         Scenes.Register();

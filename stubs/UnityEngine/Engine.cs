@@ -194,6 +194,7 @@ namespace UnityEngine
             pendingLoad = null;
             SceneManager.loadedIndex = entry.index;
             SceneManager.loadedName = entry.name;
+            Engine.Write("[scene] " + entry.index + " (" + entry.name + ") loaded");
             Time.sinceLoad = 0;
             building++;
             try { entry.build(); }

@@ -20,6 +20,9 @@ namespace UnityEngine
         {
             this.url = url;
             request = Fetch(url);
+            // The host's frames run faster than real time: the download is waited for here, so it
+            // is done by the frame after the request, whatever the network's speed.
+            request.Wait();
         }
 
         public bool isDone => request.IsCompleted;
