@@ -38,12 +38,12 @@ namespace Example
             return t;
         }
 
-        /// <summary>A button with its label as child 0; a tap calls each handler in turn.</summary>
+        /// <summary>A button with its localised label as child 0; a tap calls each handler in turn.</summary>
         public static Button Button(string name, GameObject parent, string label, params Action[] onClick)
         {
             Button b = UI(name, parent).AddComponent<Button>();
             b.gameObject.AddComponent<Image>();
-            Label(name + "Label", b.gameObject, label);
+            Localised(name + "Label", b.gameObject, label);
             foreach (Action a in onClick) b.onClick.AddListener(a);
             return b;
         }

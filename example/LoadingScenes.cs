@@ -15,7 +15,7 @@ namespace Example
             loading.loadingBar = Example.Build.UI("LoadingBar", loading.splash).AddComponent<Image>();
             loading.loadingBar.fillAmount = 0f;
             loading.beforeLoadingText = Example.Build.Label("BeforeLoadingText", loading.splash);
-            loading.loadingTextObj = Example.Build.Label("LoadingText", loading.splash, "LOADING").gameObject;
+            loading.loadingTextObj = Example.Build.Localised("LoadingText", loading.splash, "LOADING").gameObject;
             loading.GameModeSelectionPrefab = Prefabs.GameModeSelection;
             loading.weaponRenderers = Prefabs.Guns.Take(18).Select(g => g.GetComponent<SpriteRenderer>()).ToArray();
         }

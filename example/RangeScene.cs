@@ -13,11 +13,15 @@ namespace Example
     {
         public const int Levels = 50, ScoreRows = 12;
 
+        /// <summary>The edition: LevelManagerScript._pro (the host's --pro option).</summary>
+        public static bool Pro;
+
         public static void Build()
         {
             GameObject manager = B.Obj("LevelManager", null);
             manager.AddComponent<AudioSource>();
             LevelManagerScript lm = manager.AddComponent<LevelManagerScript>();
+            lm._pro = Pro;
 
             // The world: camera, target, aim, breath bar, clouds, effects.
             Camera cam = B.Obj("PrecisionCamera", null, 0, 0, -7).AddComponent<Camera>();
@@ -54,6 +58,9 @@ namespace Example
             lm.defaultTextColor = Color.white;
             lm.defaultScoreColor = Color.white;
             lm.targetYoffset = 0f;
+
+            // Holds a TextManager, so a language can be set by a message (send Language SetLanguage local_en).
+            B.Obj("Language", null).AddComponent(typeof(TextManager));
 
             GameObject canvas = B.UI("Canvas", null);
             canvas.AddComponent<AudioSource>();
@@ -99,6 +106,7 @@ namespace Example
             {
                 Button b = B.UI("Weapon" + i, menu).AddComponent<Button>();
                 b.gameObject.AddComponent<Image>().sprite = B.Sprite("WeaponPicture" + i);
+                b.interactable = i < 13;
                 b.onClick.AddListener(() => lm.GetGunLevelScale(Prefabs.LevelScales[i]));
                 b.onClick.AddListener(() => lm.SelectWeapon(i));
                 return b.gameObject;

@@ -51,7 +51,7 @@ public class NotificationMenuScript : MonoBehaviour {
             // Rotation is reset because the same Text may have been turned by the unlimited case.
             timeDisplay.rectTransform.eulerAngles = new Vector3(0, 0, 0);
 
-            if (LevelManagerScript.Instance.selectedWeapon == 10 && LevelManagerScript.Instance.numberOfBullets > 6)
+            if (LevelManagerScript.Instance.selectedWeapon == 10 && LevelManagerScript.Instance.levels[LevelManagerScript.Instance.precisionLevelID].numberOfAmmo > 6)
             {
                 addTime = 4;
             }
@@ -62,7 +62,7 @@ public class NotificationMenuScript : MonoBehaviour {
 
             // Checked after the weapon 10 rule, so if both held, 2 would win; e.g. time 20 with
             // weapon 2 and 6 bullets shows "22 S".
-            if (LevelManagerScript.Instance.selectedWeapon == 2 && LevelManagerScript.Instance.numberOfBullets > 5)
+            if (LevelManagerScript.Instance.selectedWeapon == 2 && LevelManagerScript.Instance.levels[LevelManagerScript.Instance.precisionLevelID].numberOfAmmo > 5)
             {
                 addTime = 2;
             }
