@@ -10,6 +10,9 @@ namespace Example
             SceneManager.Register(0, "Loading", LoadingScene.Build);
             SceneManager.Register(1, "Menu", MenuScene.Build);
             SceneManager.Register(2, "Range", RangeScene.Build);
+            SceneManager.Register(-1, "Bazooka", BazookaScene.Build);
+            SceneManager.Register(-1, "MP7", MP7Scene.Build);
+            SceneManager.Register(-1, "Shotgun", ShotgunScene.Build);
         }
     }
 }

@@ -1,0 +1,167 @@
+using UnityEngine;
+using B = Example.Build;
+
+namespace Example
+{
+    /// <summary>
+    /// The bazooka (loaded by name): the grenade is dragged into the tube and the trigger launches
+    /// it. The camera stands 18.5 in front of the gun, so bz_bullet's drag (depth distance - 1.5)
+    /// keeps the grenade at z = 0, where the tube's box is: "drag 960 756" is the tube's point on a
+    /// 1920x1080 screen. The launch animation's UnistiME event is sent by the host.
+    /// </summary>
+    public static class BazookaScene
+    {
+        static GameObject grenade;
+
+        /// <summary>The grenade: its sound (AudioSource.clip) plays when it is in; the explosion is child 0.</summary>
+        public static GameObject Grenade => grenade ??= Engine.Prefab("bz_011_bulletB", g =>
+        {
+            g.AddComponent<SpriteRenderer>().sprite = B.Sprite("bz_011_bulletB");
+            g.AddComponent<Animation>();
+            g.AddComponent<AudioSource>().clip = B.Clip("GrenadeIn", 0.4f);
+            g.AddComponent<BoxCollider>().size = new Vector3(0.4f, 1f, 0.4f);
+            bz_bullet b = g.AddComponent<bz_bullet>();
+            b.Grenade_In = g.GetComponent<AudioSource>().clip;
+            b.Locked = B.Clip("Locked", 0.1f);
+            b.cekajZvuk = 0.2f;
+            b.cekajZvuk2 = 0.3f;
+            B.Hidden(B.Obj("bz_011_explosion", g)).AddComponent<ParticleSystem>();
+        });
+
+        public static void Build()
+        {
+            B.Obj("_init", null).AddComponent<main_init>();
+            B.Obj("MainCamera", null, 0, 0, -18.5f).AddComponent<Camera>().tag = "MainCamera";
+            GameObject master = B.Obj("MasterParent", B.Obj("MasterParent_drag", null));
+            master.AddComponent<Animation>();
+            GameObject bazooka = B.SpriteObj("Bazooka", master).gameObject;
+            GameObject tube = B.Obj("bz_011_cev", bazooka, 0, 2);
+            tube.tag = "cev";
+            tube.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+
+            GameObject trigger = B.Obj("bz_011_trigger", bazooka, 1, -1);
+            trigger.AddComponent<Animation>();
+            trigger.AddComponent<AudioSource>();
+            bz_trigger t = trigger.AddComponent<bz_trigger>();
+            t.Bazooka = bazooka.transform;
+            t.bz_011_bulletB = Grenade;
+            t.GunShot = B.Clip("BazookaShot", 0.8f);
+            t.Locked = B.Clip("Locked", 0.1f);
+            t.Explosion = B.Clip("Explosion", 1.5f);
+            B.Obj("eff_pucaj", bazooka, 0, 3).AddComponent<ParticleSystem>();
+            Camera fx = B.Obj("Camera", bazooka).AddComponent<Camera>();
+            fx.enabled = false;
+            B.Hidden(B.Obj("CameraSmoke", fx.gameObject)).AddComponent<ParticleSystem>();
+
+            B.Label("txt_bullets_num", null);
+            // Switched off: its Update would write the bare count (0) over the "1/1" and "0/1"
+            // that bz_bullet and bz_trigger write on the same label each frame.
+            B.Obj("bz_gui_bullets", null).AddComponent<bazuka_bullets>().enabled = false;
+        }
+    }
+
+    /// <summary>
+    /// The MP7 (loaded by name): clip, stock and handle taps; shakeRotate on MasterParent tilts the
+    /// gun. mp_012_reload and mp_012_trigger stand for the charging handle and trigger, whose
+    /// scripts are not in the first commit: a tap sets what they would (a round chambered; one
+    /// shot counted and spent).
+    /// </summary>
+    public static class MP7Scene
+    {
+        public static void Build()
+        {
+            B.Obj("_init", null).AddComponent<main_init>();
+            B.Obj("MainCamera", null, 0, 0, -10).AddComponent<Camera>().tag = "MainCamera";
+            GameObject master = B.SpriteObj("MasterParent", null).gameObject;
+            master.AddComponent<shakeRotate>();
+            mp_clip_script clip = Part("mp_012_clip_full", master, 0.3f, -1.2f).AddComponent<mp_clip_script>();
+            clip.clip_in = B.Clip("ClipIn");
+            clip.clip_out = B.Clip("ClipOut");
+            mp_gunstock stock = Part("mp_012_gunstock", master, -2.5f, 0).AddComponent<mp_gunstock>();
+            stock.stockIn = B.Clip("StockIn");
+            stock.stockOut = B.Clip("StockOut");
+            Part("mp_012_handle", master, 1.5f, -0.8f).AddComponent<mp_handle>().cock = B.Clip("Cock");
+
+            B.Label("txt_bullets_num", null);
+            mp7_bullets bullets = B.Obj("mp7_gui_bullets", null).AddComponent<mp7_bullets>();
+            GameObject reload = Part("mp_012_reload", master, 0, 0.4f);
+            reload.AddComponent<mp_reload>();
+            B.OnPress(reload, null, () => mp_reload.mp_OnceReloaded = mp7_bullets.Bullets_MP7 > 0);
+            GameObject trigger = Part("mp_012_trigger", master, 0.8f, -0.6f);
+            trigger.AddComponent<mp_trigger>();
+            B.OnPress(trigger, () =>
+            {
+                if (mp7_bullets.Bullets_MP7 == 0) return;
+                mp_trigger.P++;
+                bullets.dec_bulets_mp7();
+            }, null);
+        }
+
+        static GameObject Part(string name, GameObject parent, float x, float y)
+        {
+            GameObject g = B.SpriteObj(name, parent, x, y).gameObject;
+            g.AddComponent<Animation>();
+            g.AddComponent<AudioSource>();
+            return g;
+        }
+    }
+
+    /// <summary>
+    /// The shotgun (loaded by name): sp_trigger keeps a loose shell under Spas. sp_010_clip,
+    /// sp_010_lock and sp_010_pump stand for the clip button, lock and pump, whose scripts hold
+    /// only their flags here: a tap sets what they would (clip in/out; safety on/off; the pump held
+    /// back, then a round chambered). A tap on the loose shell loads it (set_bulets_spas).
+    /// </summary>
+    public static class ShotgunScene
+    {
+        static GameObject shell;
+
+        public static GameObject Shell => shell ??= Engine.Prefab("sp_010_bullet", g =>
+        {
+            g.AddComponent<SpriteRenderer>().sprite = B.Sprite("sp_010_bullet");
+            B.OnPress(g, () =>
+            {
+                if (spas_bullets.Bullets_SP >= spas_bullets.max_bullets) return;
+                GameObject.Find("spas_gui_bullets").GetComponent<spas_bullets>().set_bulets_spas(spas_bullets.Bullets_SP + 1);
+                GameObject.Destroy(GameObject.Find("sp_010_bullet(Clone)"));
+            }, null);
+        });
+
+        public static void Build()
+        {
+            B.Obj("_init", null).AddComponent<main_init>();
+            B.Obj("MainCamera", null, 0, 0, -10).AddComponent<Camera>().tag = "MainCamera";
+            GameObject master = B.Obj("MasterParent", B.Obj("MasterParent_drag", null, 1, 0));
+            master.AddComponent<Animation>();
+            GameObject spas = B.SpriteObj("Spas", master).gameObject;
+            GameObject trigger = B.Obj("sp_010_trigger", spas, 0.5f, -0.8f);
+            trigger.AddComponent<Animation>();
+            trigger.AddComponent<AudioSource>();
+            sp_trigger t = trigger.AddComponent<sp_trigger>();
+            t.Spas = spas.transform;
+            t.sp_010_bullet = Shell;
+            t.GunShot = B.Clip("SpasShot", 0.6f);
+            t.Locked = B.Clip("Locked", 0.1f);
+            B.Obj("eff_pucaj", spas, 4, 0.3f).AddComponent<ParticleSystem>();
+            B.SpriteObj("BulletSprite", spas, 1, -0.3f);
+
+            B.Label("txt_bullets_num", null);
+            B.Obj("spas_gui_bullets", null).AddComponent<spas_bullets>();
+            Control<sp_clip_button>("sp_010_clip", spas, 0.8f, -1.2f, () => sp_clip_button.sp_clip = !sp_clip_button.sp_clip, null);
+            Control<sp_lock>("sp_010_lock", spas, 0, -0.3f, () => sp_lock.sp_locked = !(sp_lock.sp_fire = !sp_lock.sp_fire), null);
+            Control<sp_reload_right_script>("sp_010_pump", spas, 2.5f, -0.5f, () => sp_reload_right_script.reload_part_back_sp = true, () =>
+            {
+                sp_reload_right_script.reload_part_back_sp = false;
+                sp_reload_right_script.sp_OnceReloaded = sp_reload_right_script.sp_reloaded = true;
+                sp_trigger.sp_clicked = false;
+            });
+        }
+
+        static void Control<T>(string name, GameObject parent, float x, float y, System.Action down, System.Action up) where T : Component
+        {
+            GameObject g = B.SpriteObj(name, parent, x, y).gameObject;
+            g.AddComponent<T>();
+            B.OnPress(g, down, up);
+        }
+    }
+}
