@@ -11,6 +11,9 @@ namespace Example
             SceneManager.Register(1, "Menu", MenuScene.Build);
             SceneManager.Register(2, "Range", RangeScene.Build);
             SceneManager.Register(-1, "Arcade", ArcadeScene.Build);
+            SceneManager.Register(-1, "Bazooka", BazookaScene.Build);
+            SceneManager.Register(-1, "MP7", MP7Scene.Build);
+            SceneManager.Register(-1, "Shotgun", ShotgunScene.Build);
         }
     }
 }
