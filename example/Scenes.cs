@@ -14,6 +14,7 @@ namespace Example
             SceneManager.Register(-1, "Bazooka", BazookaScene.Build);
             SceneManager.Register(-1, "MP7", MP7Scene.Build);
             SceneManager.Register(-1, "Shotgun", ShotgunScene.Build);
+            SceneManager.Register(-1, "MachineGun", MachineGunScene.Build);
         }
     }
 }

@@ -82,9 +82,11 @@ public class PanelUp_MG : MonoBehaviour {
 		{
 				secondPressPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 				currentSwipe = new Vector2(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
-				// A tap with no movement normalizes to zero and matches no direction below. It
-				// only replays the button sound at its last pitch.
+				// A tap with no movement normalizes to zero and matches no direction below: it
+				// toggles the panel, as LockState does.
 				currentSwipe.Normalize();
+				if(currentSwipe == Vector2.zero)
+					LockState ();
 				
 				// Horizontal swipes need |y| < 0.5 on the unit vector, within 30 degrees of the x
 				// axis. Vertical tests accept |x| < 0.87, within about 60 degrees of the y axis.
