@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -152,7 +153,7 @@ namespace Example
             public bool active;
             public string text, anim, sound;
             public int plays;
-            public bool interactable, on;
+            public bool interactable, on, drawn;
         }
 
         static Dictionary<GameObject, Seen> Snapshot()
@@ -171,13 +172,14 @@ namespace Example
                     plays = a?.plays ?? 0,
                     interactable = s == null || (s.interactable && ((Behaviour)s).enabled),
                     on = g.GetComponent<Toggle>()?.isOn ?? false,
+                    drawn = g.GetComponent<Renderer>()?.enabled ?? false,
                 };
             }
             return all;
         }
 
         /// <summary>Prints what changed: objects shown (with the texts they show) or hidden, and on
-        /// what stayed visible, texts, animation states, sounds, enabled and on/off states.</summary>
+        /// what stayed visible, texts, animation states, sounds, enabled, on/off and renderer states.</summary>
         void Changes(Dictionary<GameObject, Seen> before)
         {
             Dictionary<GameObject, Seen> after = Snapshot();
@@ -205,6 +207,7 @@ namespace Example
                 if (a.Value.plays > b.plays) output?.WriteLine("  " + n + ": sound " + a.Value.sound + (a.Value.plays - b.plays > 1 ? " (x" + (a.Value.plays - b.plays) + ")" : ""));
                 if (a.Value.interactable != b.interactable) output?.WriteLine("  " + n + ": " + (a.Value.interactable ? "enabled" : "disabled"));
                 if (a.Value.on != b.on) output?.WriteLine("  " + n + ": " + (a.Value.on ? "on" : "off"));
+                if (a.Value.drawn != b.drawn) output?.WriteLine("  " + n + ": renderer " + (a.Value.drawn ? "on" : "off"));
             }
         }
 
@@ -235,7 +238,8 @@ namespace Example
             }
         }
 
-        /// <summary>What `show` prints: active, position, text, animation state, last sound.</summary>
+        /// <summary>What `show` prints: active, position, text, animation state, last sound, and the
+        /// public static values of the object's scripts.</summary>
         public static string Describe(GameObject g)
         {
             List<string> parts = new List<string> { g.name + ":", g.activeInHierarchy ? "active" : "hidden" };
@@ -250,6 +254,12 @@ namespace Example
             if (g.GetComponent<Selectable>() is Selectable s) parts.Add(s.interactable && ((Behaviour)s).enabled ? "enabled" : "disabled");
             if (g.GetComponent<Toggle>() is Toggle tg) parts.Add(tg.isOn ? "on" : "off");
             if (g.GetComponent<Slider>() is Slider sl) parts.Add("value " + sl.value.ToString(CultureInfo.InvariantCulture));
+            foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>().Where(m => m.GetType().Assembly == typeof(guncontrol).Assembly))
+            {
+                string[] statics = mb.GetType().GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly)
+                    .Where(f => f.FieldType.IsPrimitive && !f.IsLiteral).Select(f => f.Name + " " + f.GetValue(null)).ToArray();
+                if (statics.Length > 0) parts.Add(mb.GetType().Name + " {" + string.Join(", ", statics) + "}");
+            }
             return string.Join(" ", parts);
         }
     }

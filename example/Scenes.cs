@@ -10,6 +10,8 @@ namespace Example
             SceneManager.Register(0, "Loading", LoadingScene.Build);
             SceneManager.Register(1, "Menu", MenuScene.Build);
             SceneManager.Register(2, "Range", RangeScene.Build);
+            SceneManager.Register(-1, "Revolver", RevolverScene.Build);
+            SceneManager.Register(-1, "RevolverSingle", RevolverScene.BuildSingle);
         }
     }
 }

@@ -40,7 +40,7 @@ public class guncontrol : MonoBehaviour {
 
 		// The trigger fires the chamber under the hammer: 30 is chamber 2, 330 chamber 1.
 		if (metakminustrig) {
-			int chamber = ((metakid + 30) / 60) % 6 + 1;
+			int chamber = ((metakid + 30) / 60) % bulletnumber + 1;
 			if (GetState(chamber) == 1) {
 				SetState(chamber, 2);
 				NoOfShots = NoOfShots + 1;
