@@ -15,6 +15,8 @@ namespace Example
             SceneManager.Register(-1, "MP7", MP7Scene.Build);
             SceneManager.Register(-1, "Shotgun", ShotgunScene.Build);
             SceneManager.Register(-1, "MachineGun", MachineGunScene.Build);
+            SceneManager.Register(-1, "Revolver", RevolverScene.Build);
+            SceneManager.Register(-1, "RevolverSingle", RevolverScene.BuildSingle);
         }
     }
 }
