@@ -37,7 +37,6 @@ namespace UnityEngine
         }
 
         public static int loadedLevel => SceneManager.loadedIndex;
-        public static string loadedLevelName => SceneManager.loadedName;
 
         public static void OpenURL(string url) => Engine.Write("[device] open URL " + url);
 
@@ -299,7 +298,6 @@ namespace UnityEngine.SceneManagement
 
         static readonly List<Entry> scenes = new List<Entry>();
         internal static int loadedIndex = -1;
-        internal static string loadedName;
 
         /// <summary>index -1: a scene loaded by name only.</summary>
         public static void Register(int index, string name, Action build)
@@ -307,8 +305,6 @@ namespace UnityEngine.SceneManagement
             scenes.RemoveAll(s => s.name == name || (index >= 0 && s.index == index));
             scenes.Add(new Entry { index = index, name = name, build = build });
         }
-
-        public static bool Has(string name) => scenes.Any(s => s.name == name);
 
         internal static Entry Get(int index) => scenes.FirstOrDefault(s => s.index == index && index >= 0)
             ?? throw new ArgumentException("Scene with build index " + index + " is not registered.");

@@ -193,7 +193,6 @@ namespace UnityEngine
             pendingDestroy.RemoveAll(d => d.obj == null);
             pendingLoad = null;
             SceneManager.loadedIndex = entry.index;
-            SceneManager.loadedName = entry.name;
             Engine.Write("[scene] " + entry.index + " (" + entry.name + ") loaded");
             Time.sinceLoad = 0;
             building++;

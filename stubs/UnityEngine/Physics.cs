@@ -10,22 +10,20 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
 
         public Bounds bounds
         {
             get
             {
                 Vector3 s = transform.lossyScale;
-                Vector3 center = transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0);
-                return new Bounds(center, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
+                return new Bounds(transform.position, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
             }
         }
     }
 
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static readonly Vector2 gravity = new Vector2(0, -9.81f);
 
         static IEnumerable<Collider2D> Colliders() =>
             Scene.FindAll(typeof(Collider2D)).Cast<Collider2D>().Where(c => c.enabled);
@@ -49,7 +47,6 @@ namespace UnityEngine
         {
             foreach (Rigidbody2D body in Scene.FindAll(typeof(Rigidbody2D)).Cast<Rigidbody2D>().ToList())
             {
-                if (body.isKinematic) continue;
                 body.velocity += gravity * body.gravityScale * Time.deltaTime;
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
@@ -59,15 +56,13 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1f;
         public float gravityScale = 1f;
-        public bool isKinematic;
 
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
 
         /// <summary>An impulse changes the velocity at once; a force over one frame.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode) =>
-            velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
+            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
     }
 
     public class Collider : Component

@@ -9,16 +9,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         readonly Task<(byte[] data, string error)> request;
 
-        public string url { get; }
-
         public WWW(string url)
         {
-            this.url = url;
             request = Fetch(url);
             // The host's frames run faster than real time: the download is waited for here, so it
             // is done by the frame after the request, whatever the network's speed.
@@ -30,7 +27,7 @@ namespace UnityEngine
         /// <summary>Null when the download worked.</summary>
         public string error => request.Result.error;
 
-        public byte[] bytes => request.Result.data ?? new byte[0];
+        byte[] bytes => request.Result.data ?? new byte[0];
 
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
@@ -82,7 +79,5 @@ namespace UnityEngine
             }
             catch (Exception e) { return (null, e.Message); }
         }
-
-        public void Dispose() { }
     }
 }
