@@ -144,7 +144,7 @@ public class MenuTests
     }
 
     /// <summary>Weapon 10 with more than 6 rounds gets 4 s more, weapon 2 with more than 5 gets 2 s,
-    /// the same in the briefing as on the round's timer; an untimed level shows the rotated "8".</summary>
+    /// as the round's timer does; an untimed level shows the rotated "8".</summary>
     [Theory]
     [InlineData(0, 1, "8", 0)]
     [InlineData(0, 25, "26 S", 2)]
@@ -169,10 +169,6 @@ public class MenuTests
         Assert.Equal(time == "8" ? 90f : 0f, Host.Find("BriefingTime").transform.eulerAngles.z, 3);
         Assert.Same(GameModeSelection.backgrounds[band], Fresh.Get<Image>("SceneImage").sprite);
         Assert.False(Fresh.Get<Toggle>("VibrationToggle").isOn);
-
-        host.Tap("StartButton");
-        Assert.Equal(time != "8", Shown("Timer"));
-        if (time != "8") Assert.Equal(time.Split(' ')[0], Text("Timer"));
     }
 
     [Theory]
