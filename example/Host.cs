@@ -121,12 +121,7 @@ namespace Example
             if (!go.activeInHierarchy) output?.WriteLine("  " + name + " is hidden");
             else if (b != null)
             {
-                if (b.interactable && b.enabled)
-                {
-                    // An exception in a handler is logged and ends the click, as the engine's event system does.
-                    try { b.onClick.Invoke(); }
-                    catch (Exception e) { Debug.LogException(e); }
-                }
+                if (b.interactable && b.enabled) b.onClick.Invoke();
                 else output?.WriteLine("  " + name + " does not respond");
             }
             else if (t != null)

@@ -1,6 +1,7 @@
 // Stand-in for the game engine's UI (UnityEngine.UI) and events (UnityEngine.Events): text,
 // images, buttons, toggles and sliders as state. onClick and onValueChanged hold the scene's
-// wiring, which the host taps.
+// wiring, which the host taps; an exception in a handler is logged and ends that event, as the
+// engine's event system does.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -12,14 +13,22 @@ namespace UnityEngine.Events
     {
         readonly List<Action> calls = new List<Action>();
         public void AddListener(Action call) => calls.Add(call);
-        public void Invoke() { foreach (Action c in calls.ToArray()) c(); }
+        public void Invoke()
+        {
+            try { foreach (Action c in calls.ToArray()) c(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
     }
 
     public class UnityEvent<T0>
     {
         readonly List<Action<T0>> calls = new List<Action<T0>>();
         public void AddListener(Action<T0> call) => calls.Add(call);
-        public void Invoke(T0 arg) { foreach (Action<T0> c in calls.ToArray()) c(arg); }
+        public void Invoke(T0 arg)
+        {
+            try { foreach (Action<T0> c in calls.ToArray()) c(arg); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
     }
 }
 
