@@ -320,13 +320,16 @@ namespace UnityEngine
             Collider.Step();
             PointerEvents();
 
-            foreach (MonoBehaviour mb in Behaviours().Where(b => b.enabledCalled && !b.started).ToList())
+            // One walk serves both: a behaviour created during Start is not started, so it waits
+            // for the next frame either way.
+            List<MonoBehaviour> live = Behaviours().ToList();
+            foreach (MonoBehaviour mb in live)
             {
                 if (!mb.enabledCalled || mb.started) continue;
                 mb.started = true;
                 Call(mb, "Start");
             }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in live)
                 if (mb.enabledCalled && mb.started && !mb.destroyed) Call(mb, "Update");
 
             foreach (Coroutine c in coroutines.ToList())
