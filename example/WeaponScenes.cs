@@ -61,8 +61,8 @@ namespace Example
     }
 
     /// <summary>
-    /// The MP7 (loaded by name): clip, stock and handle taps; shakeRotate on MasterParent tilts the
-    /// gun.
+    /// The MP7 (loaded by name): clip, stock, handle (mp_handle and mp_reload) and trigger taps;
+    /// shakeRotate on MasterParent tilts the gun.
     /// </summary>
     public static class MP7Scene
     {
@@ -78,7 +78,12 @@ namespace Example
             mp_gunstock stock = Part("mp_012_gunstock", master, -2.5f, 0).AddComponent<mp_gunstock>();
             stock.stockIn = B.Clip("StockIn");
             stock.stockOut = B.Clip("StockOut");
-            Part("mp_012_handle", master, 1.5f, -0.8f).AddComponent<mp_handle>().cock = B.Clip("Cock");
+            GameObject handle = Part("mp_012_handle", master, 1.5f, -0.8f);
+            handle.AddComponent<mp_handle>().cock = B.Clip("Cock");
+            handle.AddComponent<mp_reload>();
+            mp_trigger trigger = Part("mp_012_trigger", master, 0.8f, -0.6f).AddComponent<mp_trigger>();
+            trigger.GunShot = B.Clip("MP7Shot", 0.1f);
+            trigger.Locked = B.Clip("Locked", 0.1f);
 
             B.Label("txt_bullets_num", null);
             B.Obj("mp7_gui_bullets", null).AddComponent<mp7_bullets>();
@@ -95,7 +100,7 @@ namespace Example
 
     /// <summary>
     /// The shotgun (loaded by name): sp_trigger keeps a loose shell under Spas and fires when the
-    /// clip, lock and pump flags allow it.
+    /// clip (sp_010_clip), the safety (sp_010_lock) and the pump (sp_010_reload) allow it.
     /// </summary>
     public static class ShotgunScene
     {
@@ -121,6 +126,13 @@ namespace Example
             t.Locked = B.Clip("Locked", 0.1f);
             B.Obj("eff_pucaj", spas, 4, 0.3f).AddComponent<ParticleSystem>();
             B.SpriteObj("BulletSprite", spas, 1, -0.3f);
+            GameObject clip = B.SpriteObj("sp_010_clip", spas, 0.2f, -1.2f).gameObject;
+            clip.AddComponent<AudioSource>();
+            sp_clip_button c = clip.AddComponent<sp_clip_button>();
+            c.clip_in = B.Clip("ClipIn");
+            c.clip_out = B.Clip("ClipOut");
+            B.SpriteObj("sp_010_lock", spas, -0.4f, -0.5f).gameObject.AddComponent<sp_lock>();
+            B.SpriteObj("sp_010_reload", spas, 2.5f, -0.4f).gameObject.AddComponent<sp_reload_right_script>();
 
             B.Label("txt_bullets_num", null);
             B.Obj("spas_gui_bullets", null).AddComponent<spas_bullets>();

@@ -126,42 +126,56 @@ public class WeaponScenesTests
     }
 
     [Fact]
-    public void MP7_clip_out_keeps_the_chambered_round_and_the_next_clip_adds_to_it()
+    public void MP7_trigger_fires_a_chambered_round_and_the_clip_out_keeps_it()
     {
         Host host = Load("MP7");
         host.Tap("mp_012_clip_full");
-        mp_reload.mp_OnceReloaded = true;
+        host.Tap("mp_012_trigger");
+        Assert.Equal(("30/30", "Locked", 0), (Count, Sound("mp_012_trigger").lastPlayed, mp_trigger.P));
+        host.Tap("mp_012_handle");
+        host.Tap("mp_012_trigger");
+        Assert.Equal(("29/30", "MP7Shot", 1), (Count, Sound("mp_012_trigger").lastPlayed, mp_trigger.P));
         host.Tap("mp_012_clip_full");
         Assert.Equal("1/30", Count);
         host.Tap("mp_012_clip_full");
         Assert.Equal("31/30", Count);
-    }
-
-    [Theory]
-    [InlineData(119, 0, 119)]
-    [InlineData(120, 1, 0)]
-    public void MP7_clip_out_asks_for_an_interstitial_once_120_shots_are_counted(int shots, int ads, int after)
-    {
-        Host host = Load("MP7");
-        host.Tap("mp_012_clip_full");
-        mp_trigger.P = shots;
-        host.Tap("mp_012_clip_full");
-        Assert.Equal((ads, after, "0/30"), (Ads, mp_trigger.P, Count));
         Assert.Empty(Engine.Errors);
     }
 
-    /// <summary>Flags as the clip button, lock and pump set them when the gun is ready, and the shells.</summary>
-    static void Ready(int shells)
+    /// <summary>Rounds fired through the trigger, a fresh clip in and the handle tapped whenever the count runs out.</summary>
+    [Theory]
+    [InlineData(119, 0, 119, "1/30")]
+    [InlineData(120, 1, 0, "0/30")]
+    public void MP7_clip_out_asks_for_an_interstitial_once_120_shots_are_counted(int shots, int ads, int after, string left)
     {
-        sp_clip_button.sp_clip = sp_lock.sp_fire = sp_reload_right_script.sp_OnceReloaded = true;
-        Fresh.Get<spas_bullets>("spas_gui_bullets").set_bulets_spas(shells);
+        Host host = Load("MP7");
+        for (int i = 0; i < shots; i++)
+        {
+            if (mp7_bullets.Bullets_MP7 == 0)
+            {
+                if (mp_clip_script.mp_clip) host.Tap("mp_012_clip_full");
+                host.Tap("mp_012_clip_full");
+                host.Tap("mp_012_handle");
+            }
+            host.Tap("mp_012_trigger");
+        }
+        Assert.Equal(0, Ads);
+        host.Tap("mp_012_clip_full");
+        Assert.Equal((ads, after, left), (Ads, mp_trigger.P, Count));
+        Assert.Empty(Engine.Errors);
+    }
+
+    static void Pull(Host host)
+    {
+        host.Press("sp_010_trigger", null);
+        Engine.Run(0.5f);
+        Engine.Release();
         Engine.Step();
     }
 
-    /// <summary>Shells and flags as the missing pickup, clip, lock and pump scripts set them; the
-    /// pump rearms (sp_clicked) between shots.</summary>
+    /// <summary>Clip in, safety to fire, then the pump before each shot; a pull without pumping clicks.</summary>
     [Fact]
-    public void Shotgun_fires_one_shell_a_press_when_ready_and_the_last_hides_its_sprite()
+    public void Shotgun_fires_one_shell_a_pump_and_pull_and_the_last_hides_its_sprite()
     {
         Host host = Load("Shotgun");
         Assert.Equal("Spas", Host.Find(Shell).transform.parent.name);
@@ -171,50 +185,52 @@ public class WeaponScenesTests
         Fresh.Until(() => GameObject.Find(Shell) != null, 0.9f);
         Assert.NotNull(GameObject.Find(Shell));
 
-        Ready(2);
-        foreach ((string left, bool sprite) in new[] { ("1/8", true), ("0/8", false) })
+        host.Tap("sp_010_clip");
+        host.Tap("sp_010_lock");
+        Assert.Equal(("8/8", "ClipIn"), (Count, Sound("sp_010_clip").lastPlayed));
+        host.Tap("sp_010_reload");
+        Pull(host);
+        Assert.Equal(("7/8", "SpasShot", "sp_recoil_back", 1), (Count, Sound("sp_010_trigger").lastPlayed, Clip("MasterParent"), Plays("eff_pucaj")));
+        Pull(host);
+        Assert.Equal(("7/8", "Locked"), (Count, Sound("sp_010_trigger").lastPlayed));
+        for (int left = 6; left >= 0; left--)
         {
-            sp_trigger.sp_clicked = false;
-            host.Press("sp_010_trigger", null);
-            Engine.Run(0.5f);
-            Assert.Equal((left, sprite), (Count, Fresh.Get<SpriteRenderer>("BulletSprite").enabled));
-            Engine.Release();
-            Engine.Step();
+            host.Tap("sp_010_reload");
+            Pull(host);
+            Assert.Equal(($"{left}/8", left > 0), (Count, Fresh.Get<SpriteRenderer>("BulletSprite").enabled));
         }
-        Assert.Equal(("sp_recoil_back", 2), (Clip("MasterParent"), Plays("eff_pucaj")));
-        Assert.Equal(("SpasShot", 2, "sp_trigger_pull_off"), (Sound("sp_010_trigger").lastPlayed, Sound("sp_010_trigger").plays, Clip("sp_010_trigger")));
-        Assert.Equal(2, Engine.Log.Count(l => l == "[device] Vibrate(\"\")"));
+        host.Tap("sp_010_reload"); // no shell to chamber: clicks for not rearmed, not chambered, no shells
+        Pull(host);
+        Assert.Equal(("Locked", 8, 8 + 1 + 3), (Sound("sp_010_trigger").lastPlayed, Plays("eff_pucaj"), Sound("sp_010_trigger").plays));
+        Assert.Equal(8, Engine.Log.Count(l => l == "[device] Vibrate(\"\")"));
         Assert.Empty(Engine.Errors);
     }
 
+    /// <summary>The gun made ready through its controls, then one of them undone; a second touch
+    /// holds the pump back while the trigger is pulled.</summary>
     [Theory]
-    [InlineData("clip out", 1)]
-    [InlineData("locked", 1)]
-    [InlineData("not reloaded", 1)]
-    [InlineData("no shells", 2)]
-    [InlineData("reloading", 1)]
-    [InlineData("clicked", 1)]
-    public void Shotgun_press_that_cannot_fire_clicks_once_per_press(string why, int clicks)
+    [InlineData("clip out", "1/8")]
+    [InlineData("locked", "8/8")]
+    [InlineData("not reloaded", "8/8")]
+    [InlineData("reloading", "8/8")]
+    public void Shotgun_press_that_cannot_fire_clicks_once_per_press(string why, string left)
     {
         Host host = Load("Shotgun");
-        Ready(why == "no shells" ? 0 : 3);
-        switch (why)
-        {
-            case "clip out": sp_clip_button.sp_clip = false; break;
-            case "locked": sp_lock.sp_locked = !(sp_lock.sp_fire = false); break;
-            case "not reloaded": sp_reload_right_script.sp_OnceReloaded = false; break;
-            case "reloading": sp_reload_right_script.reload_part_back_sp = true; break;
-            case "clicked": sp_trigger.sp_clicked = true; break;
-        }
+        host.Tap("sp_010_clip");
+        host.Tap("sp_010_lock");
+        if (why != "not reloaded") host.Tap("sp_010_reload");
+        if (why == "clip out") host.Tap("sp_010_clip");
+        if (why == "locked") host.Tap("sp_010_lock");
+        if (why == "reloading") host.Press("sp_010_reload", null);
         for (int press = 1; press <= 2; press++)
         {
             host.Press("sp_010_trigger", null);
             Engine.Run(0.5f);
-            Assert.Equal((press * clicks, "Locked"), (Sound("sp_010_trigger").plays, Sound("sp_010_trigger").lastPlayed));
+            Assert.Equal((press, "Locked"), (Sound("sp_010_trigger").plays, Sound("sp_010_trigger").lastPlayed));
             Engine.Release();
             Engine.Step();
         }
-        Assert.Equal((why == "no shells" ? "0/8" : "3/8", 0), (Count, Plays("eff_pucaj")));
+        Assert.Equal((left, 0), (Count, Plays("eff_pucaj")));
         Assert.Empty(Engine.Errors);
     }
 }
