@@ -4,8 +4,9 @@ using B = Example.Build;
 namespace Example
 {
     /// <summary>
-    /// The machine gun: the top panel (PanelUp_MG) opened and closed by swipes, and the charging
-    /// handle (gizmo_MG) dragged back and forward. The camera shows 100 pixels a world unit at the
+    /// The machine gun: the top panel (PanelUp_MG) opened and closed by swipes, the charging
+    /// handle (gizmo_MG) dragged back and forward, the clip (clip_script_MG, a tap on Magazine)
+    /// and the trigger (gatlingtrigger). The camera shows 100 pixels a world unit at the
     /// default 1920x1080; the gun is drawn at scale 2, so the handle's local travel from 0 (rest)
     /// to -1 (full back) is 200 pixels on screen.
     /// </summary>
@@ -44,6 +45,16 @@ namespace Example
             SpriteRenderer chamber = B.SpriteObj("metakCev", receiver, 0.5f, 0.5f);
             GameObject magazine = B.Obj("Magazine", body, 0.3f, -0.6f);
             for (int i = 1; i <= 4; i++) B.SpriteObj("MetakT" + i, magazine, 0, -0.1f * i);
+            magazine.AddComponent<AudioSource>();
+            clip_script_MG clip = magazine.AddComponent<clip_script_MG>();
+            clip.clip_in = B.Clip("ClipIn");
+            clip.clip_out = B.Clip("ClipOut");
+
+            GameObject trigger = B.Obj("Trigger", body, -0.2f, -0.5f);
+            trigger.AddComponent<AudioSource>();
+            gatlingtrigger t = trigger.AddComponent<gatlingtrigger>();
+            t.GunShot = B.Clip("GatlingShot", 0.2f);
+            t.Locked = B.Clip("Locked", 0.1f);
 
             // Rest at local x 0 (XlockMin), full back at -1 (XlockMax): the handle's windows
             // (XlockMax / 2.61, / 1.28, / 1.3, / 1.6, / 3) fall inside the travel only when

@@ -41,15 +41,33 @@ public class MachineGunTests
 
     static SpriteRenderer Chamber => Fresh.Get<SpriteRenderer>("metakCev");
 
+    /// <summary>Presses of the Trigger, the clip taken out and put back through Magazine whenever
+    /// the count is 0.</summary>
+    static void Shoot(Host host, int shots)
+    {
+        for (int i = 0; i < shots; i++)
+        {
+            if (bulletsNo_MG.Bullets == 0)
+            {
+                host.Tap("Magazine");
+                host.Tap("Magazine");
+            }
+            host.Tap("Trigger");
+        }
+    }
+
     [Fact]
-    public void J25_swipes_open_and_close_the_panel_toward_its_state_only_the_pitch_and_opening_after_four_magazines_asks_for_an_interstitial()
+    public void J25_swipes_open_and_close_the_panel_toward_its_state_only_the_pitch_and_opening_after_four_magazines_of_shots_asks_for_an_interstitial()
     {
         Host host = Scene();
         Animation cover = Fresh.Get<Animation>("PanelUp");
         AudioSource button = Fresh.Get<AudioSource>("PanelUp");
         Transform gun = Host.Find("MasterParent").transform;
         int max = bulletsNo_MG.max_bullets;
-        gatlingtrigger.P = 4 * max - 1;
+        host.Tap("Magazine");
+        Stroke(host, -1.3f, 0.2f);
+        Shoot(host, 4 * max - 1);
+        Assert.Equal(("GatlingShot", 4 * max - 1), (Fresh.Get<AudioSource>("Trigger").lastPlayed, gatlingtrigger.P));
 
         Swipe(host, 200, 0);
         Assert.True(PanelUp_MG.panelOpen);
@@ -72,7 +90,7 @@ public class MachineGunTests
         Assert.False(PanelUp_MG.panelOpen);
         Assert.Equal(1.8f, button.pitch, 3);
 
-        gatlingtrigger.P = 4 * max;
+        Shoot(host, 1);
         Swipe(host, 0, 200);
         Assert.True(PanelUp_MG.panelOpen);
         Assert.Equal(0, gatlingtrigger.P);
@@ -116,7 +134,7 @@ public class MachineGunTests
     {
         Host host = Scene();
         AudioSource aud = Fresh.Get<AudioSource>("rel_button");
-        clip_script_MG.clip = true;
+        host.Tap("Magazine");
 
         host.Press("Handle", new Vector3(1160, 640, 0));
         Engine.Drag(new Vector3(900, 640, 0));
@@ -158,7 +176,7 @@ public class MachineGunTests
     public void A_later_stroke_spends_a_round_only_with_the_clip_in_the_panel_closed_and_limited_ammo(bool clip, bool open, bool unlimited, int bullets, int emitted, bool chambered)
     {
         Host host = Scene();
-        clip_script_MG.clip = clip;
+        if (clip) host.Tap("Magazine");
         main_init._unlimitAmmo = unlimited;
         if (open) Swipe(host, 200, 0);
 
@@ -199,7 +217,7 @@ public class MachineGunTests
         GameObject handle = Host.Find("Handle");
         Animation rel = Fresh.Get<Animation>("rel_button");
         AudioSource aud = Fresh.Get<AudioSource>("rel_button");
-        clip_script_MG.clip = true;
+        host.Tap("Magazine");
 
         handle.SendMessage("ReloadBack");
         Engine.Step();
@@ -221,5 +239,43 @@ public class MachineGunTests
         Stroke(host, -1.3f, 0.2f);
         Assert.Equal(29, bulletsNo_MG.Bullets);
         Assert.Empty(Engine.Errors);
+    }
+
+    // Taken out, the clip keeps only a chambered round; put back, it gives max_bullets from 0 or
+    // max_bullets + 1 from 1.
+    [Fact]
+    public void The_clip_out_keeps_a_chambered_round_and_back_in_refills_the_count()
+    {
+        Host host = Scene();
+        AudioSource aud = Fresh.Get<AudioSource>("Magazine");
+        host.Tap("Magazine");
+        host.Tap("Magazine");
+        Assert.Equal((0, "ClipOut"), (bulletsNo_MG.Bullets, aud.lastPlayed));
+        host.Tap("Magazine");
+        Assert.Equal((30, "ClipIn"), (bulletsNo_MG.Bullets, aud.lastPlayed));
+        Stroke(host, -1.3f, 0.2f);
+        host.Tap("Magazine");
+        Assert.Equal(1, bulletsNo_MG.Bullets);
+        host.Tap("Magazine");
+        Assert.Equal(31, bulletsNo_MG.Bullets);
+    }
+
+    // With no round chambered, the panel open, or the count at 0, the trigger only clicks.
+    [Theory]
+    [InlineData(false, false, 0)]
+    [InlineData(true, true, 0)]
+    [InlineData(true, false, 30)]
+    public void The_trigger_clicks_and_spends_nothing_unless_chambered_with_rounds_and_the_panel_closed(bool chambered, bool open, int shots)
+    {
+        Host host = Scene();
+        host.Tap("Magazine");
+        if (chambered) Stroke(host, -1.3f, 0.2f);
+        if (open) Swipe(host, 200, 0);
+        for (int i = 0; i < shots; i++) host.Tap("Trigger");
+        int left = bulletsNo_MG.Bullets;
+
+        host.Tap("Trigger");
+
+        Assert.Equal(("Locked", left, shots), (Fresh.Get<AudioSource>("Trigger").lastPlayed, bulletsNo_MG.Bullets, gatlingtrigger.P));
     }
 }
