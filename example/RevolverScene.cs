@@ -6,7 +6,7 @@ namespace Example
     /// <summary>
     /// The revolver: "Revolver" is a double-action six-shot gun with a swing-out cylinder
     /// (lockSC.lockRotate), "RevolverSingle" a single-shot gun with the half-cock rules
-    /// (lockSingle, SingleShot). The player taps Lock, Round, SpeedLoader, EjectRod and Trigger;
+    /// (lockSingle, SingleShot). The player taps Lock, Round, SpeedLoader, EjectRod, Oroz and Trigger;
     /// the objects the scripts find by name are named so.
     /// </summary>
     public static class RevolverScene
@@ -20,7 +20,7 @@ namespace Example
             B.Obj("_init", null).AddComponent<main_init>();
             Camera cam = B.Obj("Camera", null, 0, 0, -10).AddComponent<Camera>();
             cam.tag = "MainCamera";
-            B.Obj("skripta", null).AddComponent<guncontrol>();
+            B.Obj("skripta", null).AddComponent<guncontrol>().SingleShot = single;
             B.Obj("EmptObj", null, 0, 3);
             B.Obj("touch_to_empty-chamber", null, 1, 2).AddComponent<Animator>();
             B.Obj("RainGO", null, -3.55f, 0.03f, -15.3f).transform.localEulerAngles = new Vector3(0, 335, 0);
@@ -35,7 +35,10 @@ namespace Example
             shake.SplitGO = B.Obj("Split", gun);
             shake.SplitGO2 = B.Obj("Split2", gun);
             B.Obj("BureRain", gun, 2, 0.5f).AddComponent<EllipsoidParticleEmitter>();
-            B.Obj("Oroz", gun, -1, 0.5f).AddComponent<Animator>();
+            // The hammer: a tap cocks it (the single-shot gun's to half cock, then full cock).
+            GameObject hammer = B.Obj("Oroz", gun, -1, 0.5f);
+            hammer.AddComponent<Animator>();
+            hammer.AddComponent<backtriger>().SingleShot = single;
             B.Obj("IglaBurence", gun, 0, 0.2f).AddComponent<Animation>();
             // The cock indicator, which trigerscript shows only on guns that are neither Colt nor SingleShot.
             B.SpriteObj("Indicator", gun, -2, 1).enabled = false;

@@ -18,6 +18,7 @@ public class guncontrol : MonoBehaviour {
 	public static bool trigger;
 	public static int NoOfShots;
 	public static bool helpAnimRun;
+	public bool SingleShot;
 
 	void Update () {
 		// A tap of metakload loads one round.
@@ -38,10 +39,12 @@ public class guncontrol : MonoBehaviour {
 				SetState(i, 0);
 		}
 
-		// The trigger fires the chamber under the hammer: 30 is chamber 2, 330 chamber 1.
+		// The trigger fires the chamber under the hammer: 30 is chamber 2, 330 chamber 1. Only with
+		// the cylinder closed, and on a single-shot gun only when the hammer was cocked (backtrig1,
+		// which trigerscript clears after the flag).
 		if (metakminustrig) {
 			int chamber = ((metakid + 30) / 60) % bulletnumber + 1;
-			if (GetState(chamber) == 1) {
+			if (!lockSC.locktrig && (!SingleShot || backtriger.backtrig1) && GetState(chamber) == 1) {
 				SetState(chamber, 2);
 				NoOfShots = NoOfShots + 1;
 				fireend = true;

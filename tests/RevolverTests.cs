@@ -46,6 +46,22 @@ public class RevolverTests
         Engine.Run(0.3f);
     }
 
+    /// <summary>Taps the trigger and lists the muzzle sprites drawn, one entry per change.</summary>
+    static List<string> Flashes(Host host)
+    {
+        host.Tap("Trigger");
+        List<string> seen = new List<string>();
+        for (int i = 0; i < 20; i++)
+        {
+            Engine.Step();
+            string on = string.Join("+", new[] { "Flash2", "MuzzleFlash", "Flash1" }.Where(Drawn));
+            if (seen.Count == 0 || seen[^1] != on) seen.Add(on);
+        }
+        return seen;
+    }
+
+    static readonly string[] FlashSequence = { "", "Flash2", "", "MuzzleFlash", "Flash1", "" };
+
     [Theory]
     [InlineData("Revolver", "lockrotate", "chamberstart", "lockrotatestop", "chamberstop", 60, 120)]
     [InlineData("RevolverSingle", "locksingle", "", "locksingleBack", "", 0, 0)]
@@ -172,7 +188,7 @@ public class RevolverTests
         host.Tap("Lock");
         host.Tap("Round");
         if (!open) host.Tap("Lock");
-        backtriger.halfcock = halfcock;
+        if (halfcock) host.Tap("Oroz");
         DragObject.animRun = dragging;
 
         host.Tap("EjectRod");
@@ -188,7 +204,7 @@ public class RevolverTests
         host.Tap("Lock");
         host.Tap("Round");
         guncontrol.metakid = 330;
-        backtriger.halfcock = true;
+        host.Tap("Oroz");
 
         host.Tap("EjectRod");
         Assert.Equal(("extractShell", "emptyanim"), (Fresh.Get<Animation>("IglaBurence").clip, Anim("Shells")));
@@ -209,21 +225,54 @@ public class RevolverTests
         Pull(host);
         Assert.Equal((60, 0, 1, ""), (guncontrol.metakid, guncontrol.NoOfShots, Plays("TriggerCock"), Anim("Smoke")));
 
-        host.Tap("Trigger");
-        List<string> seen = new List<string>();
-        for (int i = 0; i < 20; i++)
-        {
-            Engine.Step();
-            string on = string.Join("+", new[] { "Flash2", "MuzzleFlash", "Flash1" }.Where(Drawn));
-            if (seen.Count == 0 || seen[^1] != on) seen.Add(on);
-        }
-        Assert.Equal(new[] { "", "Flash2", "", "MuzzleFlash", "Flash1", "" }, seen);
+        Assert.Equal(FlashSequence, Flashes(host));
         Assert.Equal((360, 1, 2, "smokestart"), (guncontrol.metakid, guncontrol.NoOfShots, Plays("TriggerCock"), Anim("Smoke")));
         Assert.Equal(new[] { 2, 0, 0, 0, 0, 0 }, Chambers);
 
         Fresh.Get<Animator>("Smoke").Play("");
         for (int i = 0; i < 6; i++) Pull(host);
         Assert.Equal((360, 1, 8, ""), (guncontrol.metakid, guncontrol.NoOfShots, Plays("TriggerCock"), Anim("Smoke")));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J30_no_shot_with_the_cylinder_open_and_a_cocked_hammer_turns_one_chamber_so_the_pull_does_not_turn_again()
+    {
+        Host host = Load();
+        host.Tap("Lock");
+        host.Tap("SpeedLoader");
+        Engine.Run(1.2f);
+        Pull(host);
+        host.Tap("Oroz");
+        Pull(host);
+        Assert.Equal((60, 0, ""), (guncontrol.metakid, guncontrol.NoOfShots, Anim("Smoke")));
+
+        host.Tap("Lock");
+        host.Tap("Oroz");
+        host.Tap("Oroz");
+        Assert.Equal((60, true, false), (guncontrol.metakid, backtriger.cock, backtriger.prstDole));
+        Pull(host);
+        Assert.Equal((60, 1, false), (guncontrol.metakid, guncontrol.NoOfShots, backtriger.cock));
+        Assert.Equal(new[] { 1, 2, 1, 1, 1, 1 }, Chambers);
+    }
+
+    [Fact]
+    public void J30_the_single_shot_gun_fires_only_once_the_hammer_is_half_then_fully_cocked()
+    {
+        Host host = Load("RevolverSingle");
+        host.Tap("Lock");
+        host.Tap("Round");
+        host.Tap("Round");
+        host.Tap("Lock");
+        Pull(host);
+        Assert.Equal((0, ""), (guncontrol.NoOfShots, Anim("Smoke")));
+
+        host.Tap("Oroz");
+        Assert.Equal((true, false, 0), (backtriger.halfcock, backtriger.cock, guncontrol.metakid));
+        host.Tap("Oroz");
+        Assert.Equal(FlashSequence, Flashes(host));
+        Assert.Equal((360, 1, "smokestart", false), (guncontrol.metakid, guncontrol.NoOfShots, Anim("Smoke"), backtriger.cock));
+        Assert.Equal(new[] { 2, 1, 0, 0, 0, 0 }, Chambers);
         Assert.Empty(Engine.Errors);
     }
 
@@ -256,8 +305,8 @@ public class RevolverTests
     {
         Host host = Load("RevolverSingle");
         if (open) host.Tap("Lock");
-        backtriger.cock = backtriger.backtrig1 = cock;
-        backtriger.halfcock = halfcock;
+        if (cock || halfcock) host.Tap("Oroz");
+        if (cock) host.Tap("Oroz");
 
         host.Press("Trigger", null);
         Engine.Run(0.3f);
@@ -274,6 +323,7 @@ public class RevolverTests
     [InlineData(null, 1)]
     [InlineData("EjectRod", 0)]
     [InlineData("Lock", 0)]
+    [InlineData("Oroz", 0)]
     public void A_trigger_press_is_refused_while_the_spin_is_held_and_fires_once_it_is_let_go_unless_another_control_is_held(string other, int shots)
     {
         Host host = Load();
