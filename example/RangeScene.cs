@@ -115,6 +115,7 @@ namespace Example
             ui.nextButton = B.Button("NextWeaponButton", menu, ">", ui.NextWeapon).gameObject;
             ui.weaponNameDisplay = B.Label("WeaponDescription", menu);
             ui.goPro = B.Hidden(B.Button("GoProButton", menu, "Go Pro", ui.GoPRO).gameObject);
+            B.Button("UnlockVideoButton", ui.goPro, "Unlock", canvas.GetComponent<Panel_Main_Menu2>().WatchUnlockVideo);
             ui.rateButtons = new[] { B.Button("RateButton", menu, "Rate", ui.Rate).gameObject };
             B.Button("MoreGamesButton", menu, "More Games", ui.MoreGames);
             ui.backButtons = new[]
@@ -179,6 +180,8 @@ namespace Example
         {
             GameObject game = B.Hidden(B.UI("GameUI", canvas));
             lm.gameUI = game;
+            // BreathBar hangs under GameUI, so each round that shows GameUI enables it again.
+            lm.breathBar.transform.SetParent(game.transform);
             game.AddComponent<AudioSource>();
             Animator gameAnimator = game.AddComponent<Animator>();
             lm.touchPad = B.Hidden(B.UI("TouchPad", game));
@@ -222,7 +225,7 @@ namespace Example
         {
             lm.videoAdMenu = B.Hidden(B.UI("VideoAdMenu", canvas));
             lm.bonusTimeText1 = B.Label("BonusTimeOffer", lm.videoAdMenu, "+5 S").gameObject;
-            B.Button("WatchButton", lm.videoAdMenu, "Watch", lm.ShowVideoAd);
+            B.Button("WatchButton", lm.videoAdMenu, "Watch", lm.ShowVideoAd, () => lm.videoAdMenu.SetActive(false));
             B.Button("SkipButton", lm.videoAdMenu, "Skip", lm.SkipWatchingVideo);
             lm.afterRewardVideo = B.Hidden(B.UI("AfterRewardVideo", canvas));
             lm.bonusTimeText = B.Label("BonusTime", lm.afterRewardVideo, "+5 S").gameObject;

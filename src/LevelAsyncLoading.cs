@@ -166,18 +166,11 @@ public class LevelAsyncLoading : MonoBehaviour
                 StartCoroutine(DownloadImages());
             }
 
-            // After a failed load, the stored index is flipped in advance, so the flip in
-            // LoadScene lands back on the same scene as the failed attempt.
+            // After a failed load, the stored index is set to 1, so LoadScene waits for the
+            // pictures and its flip goes on to the range.
             if (PlayerPrefs.GetInt("ErrorOccured") == 1)
             {
-                if (GameModeSelection.sceneToLoadNext == 1)
-                {
-                    GameModeSelection.sceneToLoadNext = 2;
-                }
-                else if (GameModeSelection.sceneToLoadNext == 2)
-                {
-                    GameModeSelection.sceneToLoadNext = 1;
-                }
+                GameModeSelection.sceneToLoadNext = 1;
                 PlayerPrefs.SetInt("ErrorOccured", 0);
                 PlayerPrefs.Save();
             }

@@ -1168,6 +1168,7 @@ public class LevelManagerScript : MonoBehaviour
 		{
 			gun.GetComponent<GunScript>().goDown = true;
 			gun.GetComponent<GunScript>().reloading = true;
+			reloading = true;
 			gun.GetComponent<GunScript>().ReloadW();
 		}
 	}

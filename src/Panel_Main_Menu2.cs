@@ -16,4 +16,13 @@ public class Panel_Main_Menu2 : MonoBehaviour {
 		weapon.GetComponent<UnityEngine.UI.Button>().interactable = true;
 		ui.goPro.SetActive(false);
 	}
+
+	/// <summary>
+	/// Asks the device for the unlock video; its reply (GameModeSelection.IzAS_OdgledaoVideo)
+	/// then calls Unlock.
+	/// </summary>
+	public void WatchUnlockVideo() {
+		GameModeSelection.unlockWeapon = true;
+		GameModeSelection.PrikaziRewardVideo();
+	}
 }

@@ -66,12 +66,16 @@ public class MenuTests
     }
 
     [Fact]
-    public void A_watched_unlock_video_tags_the_shown_weapon_lock_and_makes_it_tappable()
+    public void A_watched_unlock_video_tags_the_shown_weapon_lock_and_makes_it_tappable_a_cut_short_one_does_not()
     {
         Host host = Fresh.Range();
         for (int i = 0; i < 14; i++) host.Tap("NextWeaponButton");
         Assert.False(Tappable("Weapon14"));
-        GameModeSelection.unlockWeapon = true;
+        host.Tap("UnlockVideoButton");
+        Assert.Contains("[device] ShowRewardVide0(\"\")", Engine.Log);
+        host.Execute("send GameModeSelection onIncomplete x");
+        Assert.Equal((false, false), (Tappable("Weapon14"), Shown("AfterRewardVideo")));
+        host.Tap("UnlockVideoButton");
         host.Execute("send GameModeSelection IzAS_OdgledaoVideo ima");
 
         Assert.Equal("lock", Host.Find("Weapon14").tag);

@@ -89,7 +89,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void The_sniper_rechambers_between_shots_and_an_empty_magazine_refills_with_what_is_left()
+    public void The_sniper_rechambers_between_shots_and_an_empty_magazine_refills_with_what_is_left_and_clicks_only_out_of_a_reload()
     {
         Round(2, 19);
         AudioSource gun = Lm.gun.GetComponent<AudioSource>();
@@ -108,8 +108,14 @@ public class RoundTests
 
         Engine.PressKey(KeyCode.R); Engine.Step();
         Assert.False(Lm.reloadButton.interactable);
+        plays = gun.plays;
+        Engine.PressKey(KeyCode.Space); Engine.Step();
+        Assert.Equal(plays, gun.plays);
         Fresh.Until(() => Lm.reloadButton.interactable);
         Assert.Equal("MagazineIn", Fresh.Get<AudioSource>("GameUI").lastPlayed);
+        Shoot(0, 0, 0);
+        Engine.PressKey(KeyCode.Space); Engine.Step();
+        Assert.Equal("EmptyClick", gun.lastPlayed);
         Assert.Empty(Engine.Errors);
     }
 
@@ -250,7 +256,7 @@ public class RoundTests
         Host host = Offer(level: level);
         Assert.Equal(timed, Shown("BonusTimeOffer"));
         host.Tap("WatchButton");
-        Assert.Equal(1, Logged("ShowRewardVide0(\"\")"));
+        Assert.Equal((1, false), (Logged("ShowRewardVide0(\"\")"), Shown("VideoAdMenu")));
         Host.Find("GameModeSelection").SendMessage(reply, "");
         Assert.Equal((true, timed), (Shown("AfterRewardVideo"), Shown("BonusTime")));
         Engine.Run(1f);
@@ -320,9 +326,9 @@ public class RoundTests
     [InlineData(2, 21, true)]
     [InlineData(0, 31, true)]
     [InlineData(2, 20, false)]
-    public void Late_levels_sweep_the_target_and_breath_messages_drift_and_stop_the_gun(int weapon, int level, bool sweeps)
+    public void Late_levels_sweep_the_target_and_breath_messages_drift_and_stop_the_gun_also_after_Next(int weapon, int level, bool sweeps)
     {
-        Round(weapon, level, 0);
+        Host host = Round(weapon, level, 0);
         Transform target = Lm.precisionTarget.transform;
         float left = 0;
         for (int i = 0; i < 150; i++, Engine.Step()) left = Math.Min(left, target.position.x);
@@ -330,14 +336,21 @@ public class RoundTests
         Assert.Equal(sweeps, target.position.x > left);
 
         GameObject bar = Host.Find("BreathBar");
-        Vector3 from = Lm.gun.transform.position;
-        bar.SendMessage("MoveAim");
-        Engine.Run(1f);
-        Assert.True(Vector3.Distance(from, Lm.gun.transform.position) > 0.001f);
-        bar.SendMessage("StopCoroutine");
-        from = Lm.gun.transform.position;
-        Engine.Run(1f);
-        Assert.True(Vector3.Distance(from, Lm.gun.transform.position) < 0.0001f);
+        float Drift(string message)
+        {
+            Vector3 from = Lm.gun.transform.position;
+            bar.SendMessage(message);
+            Engine.Run(1f);
+            return Vector3.Distance(from, Lm.gun.transform.position);
+        }
+        Assert.True(Drift("MoveAim") > 0.001f);
+        Assert.True(Drift("StopCoroutine") < 0.0001f);
+
+        for (int i = 0; i < 30 && !Shown("RoundOver"); i++) Shoot(0, 0);
+        Engine.Run(2f);
+        host.Tap("NextLevelButton"); host.Tap("Level" + (level + 1)); host.Tap("StartButton");
+        Engine.Run(2f);
+        Assert.True(Drift("MoveAim") > 0.001f);
         Assert.Empty(Engine.Errors);
     }
 

@@ -119,7 +119,8 @@ public class StartTests
     }
 
     /// <summary>No server setting (the network is unreachable) fails at the first picture; a server
-    /// copy without one picture fails at that picture, after saving the ones before it.</summary>
+    /// copy without one picture fails at that picture, after saving the ones before it. With the
+    /// server whole again, Redownload saves all 21 and opens the range.</summary>
     [Theory]
     [InlineData(null, 0)]
     [InlineData("Uzi.png", 5)]
@@ -151,9 +152,12 @@ public class StartTests
         Assert.True(GameModeSelection.deleteResources);
 
         string[] before = Saved;
+        Environment.SetEnvironmentVariable("GAME_SERVER_BASE", "file:" + Fresh.ServerDir);
         host.Tap("DownloadButton");
         Fresh.Until(() => !GameModeSelection.deleteResources);
         Assert.Equal(before.Select(n => "Deleting : " + n).OrderBy(n => n), Engine.Log.Where(l => l.StartsWith("Deleting : ")).OrderBy(n => n));
         Assert.Equal(0, PlayerPrefs.GetInt("ErrorOccured"));
+        Fresh.Until(() => Application.loadedLevel == 2, 20f);
+        Assert.Equal((2, 21), (Application.loadedLevel, Saved.Length));
     }
 }
