@@ -126,9 +126,9 @@ public class LevelAsyncLoading : MonoBehaviour
         }
         else
         {
-            // If a complete cache is already on the device, it is read from disk. Otherwise
-            // everything is downloaded.
-            if (PlayerPrefs.GetInt("ImagesDownloaded") == 1)
+            // If a complete cache is already on the device and no deletion is requested, it is
+            // read from disk. Otherwise everything is downloaded.
+            if (PlayerPrefs.GetInt("ImagesDownloaded") == 1 && !deleteResources)
             {
                 beforeLoadingText.text = "RE";
                 // xmlUpdated is set as soon as the request starts, so this one-time update is not
@@ -194,12 +194,12 @@ public class LevelAsyncLoading : MonoBehaviour
         }
 
         imagesDeleted = false;
-        // Waits for DeleteImages to set imagesDeleted. That flag is set only when the directory
-        // listing succeeds, so otherwise this loop keeps waiting.
+        // Waits for DeleteImages to set imagesDeleted, which it does also when the directory
+        // listing fails.
         if (deleteResources)
         {
-            // imagesDeleted was cleared just above, so this waits for a deletion that setPicture
-            // or DownloadImages starts in this pass.
+            // imagesDeleted was cleared just above, so this waits for a deletion that
+            // DownloadImages starts in this pass.
             while (!imagesDeleted)
             {
                 yield return new WaitForEndOfFrame();
@@ -436,10 +436,10 @@ public class LevelAsyncLoading : MonoBehaviour
                 File.Delete(Application.persistentDataPath + "/" + _info.Name);
                 yield return null;
             }
-            // Clears the shared request so later loads keep the cache.
-            GameModeSelection.deleteResources = false;
-            imagesDeleted = true;
         }
+        // Clears the shared request so later loads keep the cache.
+        GameModeSelection.deleteResources = false;
+        imagesDeleted = true;
     }
 
     void OnDisable()
