@@ -24,6 +24,10 @@ public class CloudManagerScript : MonoBehaviour {
 				cloudCtrl = 0;
 			}
 
+			// A cloud still flying in this slot is sent off again below, so its count is given back.
+			if (clouds[cloudCtrl].activeSelf) {
+				activeClouds--;
+			}
 			clouds[cloudCtrl].SetActive(true);
 			// Stops any earlier movement before the cloud is given its bounds and sent off again.
 			clouds[cloudCtrl].GetComponent<CloudsScript>().StopAllCoroutines();

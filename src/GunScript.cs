@@ -82,7 +82,7 @@ public class GunScript : MonoBehaviour {
 	void Update () {
 		if (!reloading){
 			Vector3 tmp = new Vector3 (CnControls.CnInputManager.GetAxis ("Horizontal"),CnControls.CnInputManager.GetAxis ("Vertical"),0);
-			Vector3.Normalize (tmp);
+			tmp = Vector3.Normalize (tmp);
 			if (aim.gameObject.activeSelf) {
 				transform.position += tmp * Time.deltaTime * LevelManagerScript.Instance.sensitivitySlider.value;
 				// With the aim visible, the gun's x follows the aim and only its y comes from

@@ -178,6 +178,7 @@ public class LevelManagerScript : MonoBehaviour
 	public GameObject bonusTimeText1;
 	public GameObject bonusTimeText;
 	bool watchedVideo;
+	Coroutine timeRoutine, hideRoutine;
 
 	/// <summary>
 	/// Starts at -80 so the first 80-second cooldown check in _ReklameSet1 passes as soon as the
@@ -234,7 +235,7 @@ public class LevelManagerScript : MonoBehaviour
 			if (afterRewardVideo.activeSelf) { ClaimBonusAfterVideo(); return; }
 			if (videoAdMenu.activeSelf) { SkipWatchingVideo(); return; }
 			StopCoroutine(DeactivateFlash());
-			StopCoroutine(HideWeapon());
+			StopCoroutine(hideRoutine);
 			StopCoroutine("AfterRecoil");
 			starParticles.SetActive(false);
 			sceneImage.SetActive(false);
@@ -320,9 +321,8 @@ public class LevelManagerScript : MonoBehaviour
 				Destroy(gun);
 			SceneBG.SetActive(true);
 			cloudManager.GetComponent<CloudManagerScript>().ClearSkies();
-			// StopCoroutine given a fresh iterator does not stop the running timer. Setting
-			// updateTime to false ends its loop at the next tick.
-			StopCoroutine(TimeCoroutine());
+			// Stops the running timer, also one still waiting for the first reload.
+			StopCoroutine(timeRoutine);
 			updateTime = false;
 		}
 		else if (Input.GetKeyDown(KeyCode.Space))
@@ -555,7 +555,7 @@ public class LevelManagerScript : MonoBehaviour
 					// TimeCoroutine sets this to true only after the gun's first reload finishes,
 					// so the countdown does not run during the raise-and-load animation.
 					updateTime = false;
-					StartCoroutine(TimeCoroutine());
+					timeRoutine = StartCoroutine(TimeCoroutine());
 				}
 				else
 				{
@@ -981,7 +981,7 @@ public class LevelManagerScript : MonoBehaviour
 							gameUI.GetComponent<Animator>().Play("RoundOver", 0, 0);
 						}
 						shouldReload = false;
-						StartCoroutine(HideWeapon());
+						hideRoutine = StartCoroutine(HideWeapon());
 						ReklameSet1();
 					}
 				}
@@ -1262,6 +1262,7 @@ public class LevelManagerScript : MonoBehaviour
 		watchedVideo = false;
 		starParticles.SetActive(false);
 		breathBar.SetActive(false);
+		StopCoroutine(hideRoutine);
 		Destroy(gun);
 		for (int i = 2; i < precisionTarget.transform.childCount; i++)
 		{
@@ -1415,6 +1416,7 @@ public class LevelManagerScript : MonoBehaviour
 		{
 			if (afterRewardVideo.activeSelf) { ClaimBonusAfterVideo(); return; }
 			if (videoAdMenu.activeSelf) { SkipWatchingVideo(); return; }
+			StopCoroutine(hideRoutine);
 			starParticles.SetActive(false);
 			sceneImage.SetActive(false);
 			if (roundOver.activeSelf)
@@ -1490,7 +1492,7 @@ public class LevelManagerScript : MonoBehaviour
 			if (gun != null)
 				Destroy(gun);
 			SceneBG.SetActive(true);
-			StopCoroutine(TimeCoroutine());
+			StopCoroutine(timeRoutine);
 			updateTime = false;
 			cloudManager.GetComponent<CloudManagerScript>().ClearSkies();
 		}
@@ -1639,7 +1641,7 @@ public class LevelManagerScript : MonoBehaviour
 		}
 		shouldReload = false;
 		watchedVideo = false;
-		StartCoroutine(HideWeapon());
+		hideRoutine = StartCoroutine(HideWeapon());
 		ReklameSet1();
 	}
 
@@ -1691,7 +1693,7 @@ public class LevelManagerScript : MonoBehaviour
 			timer.text = time.ToString();
 			updateTime = false;
 			gunScript.startReloadFinished = false;
-			StartCoroutine(TimeCoroutine());
+			timeRoutine = StartCoroutine(TimeCoroutine());
 		}
 		if (levelScale == 3 && precisionLevelID > 19)
 		{

@@ -17,9 +17,8 @@ public class PrecisionTargetScript : MonoBehaviour {
 
         leftX = -rightX;
 
-        // Step is taken from the frame time at this call and then reused every frame, so speed
-        // depends on the frame rate at start.
-        moveSpeed = rightX / 2f * Time.deltaTime;
+        // Speed in units per second, scaled by each frame's time.
+        moveSpeed = rightX / 2f;
 
         StartCoroutine(MoveTargetToLeft());
 	}
@@ -32,7 +31,7 @@ public class PrecisionTargetScript : MonoBehaviour {
     {
         while (transform.position.x > leftX)
         {
-            transform.position = Vector3.MoveTowards(transform.position, new Vector3(leftX, transform.position.y, 1f), moveSpeed);
+            transform.position = Vector3.MoveTowards(transform.position, new Vector3(leftX, transform.position.y, 1f), moveSpeed * Time.deltaTime);
             yield return null;
         }
 
@@ -46,7 +45,7 @@ public class PrecisionTargetScript : MonoBehaviour {
  
         while (transform.position.x < rightX)
         {
-            transform.position = Vector3.MoveTowards(transform.position, new Vector3(rightX, transform.position.y, 1f), moveSpeed);
+            transform.position = Vector3.MoveTowards(transform.position, new Vector3(rightX, transform.position.y, 1f), moveSpeed * Time.deltaTime);
             yield return null;
         }
 

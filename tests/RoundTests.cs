@@ -43,11 +43,11 @@ public class RoundTests
         Engine.Run(after);
     }
 
-    /// <summary>Five shots at one offset, then 2 s for the gun to lower before the next tap.</summary>
-    static void Five(float dx)
+    /// <summary>Five shots at one offset, then rest seconds (2: the gun lowers) before the next tap.</summary>
+    static void Five(float dx, float rest = 2f)
     {
         for (int i = 0; i < 5; i++) Shoot(dx, 0, 0.2f);
-        Engine.Run(2f);
+        Engine.Run(rest);
     }
 
     static void Fail() => Five(3);
@@ -212,8 +212,11 @@ public class RoundTests
     [Fact]
     public void A_timed_level_counts_down_in_red_and_ends_with_one_scoreless_shot()
     {
-        Round(0, 5);
+        Host host = Round(0, 5, 0.5f);
+        host.Tap("GameBackButton"); host.Tap("Level5"); host.Tap("StartButton");
+        Engine.Run(4.5f);
         Text timer = Fresh.Get<Text>("Timer");
+        Assert.Equal("16", timer.text);
         Fresh.Until(() => timer.text == "5", 20f);
         Assert.Equal(Color.red, timer.color);
         Assert.Equal("Beep", timer.GetComponent<AudioSource>().lastPlayed);
@@ -294,13 +297,14 @@ public class RoundTests
     public void Replay_Next_Back_Escape_and_Home_step_through_the_range()
     {
         Host host = Round(0, 1);
-        Five(0);
+        Five(0, 0.5f);
         host.Tap("NextLevelButton");
         Assert.Equal((true, false), (Shown("SelectPrecisionLevels"), Shown("GameUI")));
         host.Tap("Level2");
         host.Tap("StartButton");
         Assert.Equal("Level\n2", Text("LevelName"));
         Engine.Run(2f);
+        Assert.True(Lm.gun.activeSelf);
         host.Tap("GameBackButton");
         Assert.True(Shown("SelectPrecisionLevels"));
         Assert.True(Lm.gun == null);
@@ -309,10 +313,11 @@ public class RoundTests
 
         host.Tap("Weapon0"); host.Tap("Level1"); host.Tap("StartButton");
         Engine.Run(2f);
-        Fail();
+        Five(3, 0.5f);
         host.Tap("ReplayButton");
         Assert.Equal((false, "5"), (Shown("RoundOver"), Text("BulletsLeft")));
         Engine.Run(2f);
+        Assert.True(Lm.gun.activeSelf);
         Fail();
         host.Tap("HomeButton");
         Assert.True(Shown("ChooseWeaponMenu"));
@@ -367,6 +372,10 @@ public class RoundTests
 
         host.Tap("GameBackButton");
         Assert.All(sky.clouds, c => Assert.Equal((false, sky.leftPosition.transform.position), (c.activeSelf, c.transform.position)));
+        host.Tap("Level11"); host.Tap("StartButton");
+        for (int i = 0; i < 2; i++) Host.Find("CloudManager").SendMessage("GenerateCloud");
+        Engine.Run(45f);
+        Assert.Equal(3, sky.clouds.Count(c => c.activeSelf));
         Assert.Empty(Engine.Errors);
     }
 
