@@ -37,6 +37,7 @@ public class LinearTargetControl : MonoBehaviour {
         // when its turn comes round again.
         while (true)
         {
+            targets[targetControl].SetActive(false);
             targets[targetControl].SetActive(true);
             targets[targetControl].transform.position = transform.position;
             targets[targetControl].GetComponent<LinearTarget>().Move(moveToPos, targetMoveSpeed);

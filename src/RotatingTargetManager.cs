@@ -36,8 +36,8 @@ public class RotatingTargetManager : MonoBehaviour {
             // Up to 4 targets can be counted active; targets decrement this when they go down.
             if (activeTargets <= 3)
             {
-                // The count rises even when the picked target was already up, so it can exceed the
-                // number actually shown.
+                // The count rises before the pick; ActivateTarget gives it back if its retry also
+                // lands on a target that is already up.
                 activeTargets++;
 
                 targetControl = Random.Range(0, targetsLength);
@@ -75,7 +75,7 @@ public class RotatingTargetManager : MonoBehaviour {
 
         if (targets[targetControl].activeSelf)
         {
-          
+            activeTargets--;
         }
 
         else

@@ -14,6 +14,8 @@ public class RotatingTargetScript : MonoBehaviour {
 
     private GameObject particles;
 
+    private Coroutine randomDrop;
+
     void OnEnable()
     {
 
@@ -62,7 +64,7 @@ public class RotatingTargetScript : MonoBehaviour {
             Destroy(transform.GetChild(i).gameObject);
         }
 
-        StartCoroutine(RandomDeactivation());
+        randomDrop = StartCoroutine(RandomDeactivation());
     }
 
     void ReduceHP()
@@ -108,12 +110,11 @@ public class RotatingTargetScript : MonoBehaviour {
 
     IEnumerator DeactiateTarget()
     {
-
+        // Stopped before the wait, so a random timeout during the drop frees no second slot.
+        StopCoroutine(randomDrop);
 
         // Waits for the "GoDown" animation before hiding the parent.
         yield return new WaitForSeconds(0.75f);
-
-        StopCoroutine(RandomDeactivation());
 
         // Disabling the parent stops this object's coroutines, including any pending random drop.
         transform.parent.gameObject.SetActive(false);

@@ -52,11 +52,17 @@ public class ArcadeTests
         Assert.Equal(2f, left.transform.position.y);
         Engine.Run(2f);
         Assert.True(Obj("LinearTarget1").activeSelf && Obj("LinearTarget4").activeSelf);
+        // Hit down to its last HP (yellow) and left at the end: relaunched, it rolls anew (size, colour).
+        GameObject hit = Obj("LinearTarget4");
+        float[] sizes = { 3f, 2f, 1.5f };
+        for (int hp = Array.IndexOf(sizes, hit.transform.localScale.x); hp > 0; hp--) hit.SendMessage("ReduceHP");
         Engine.Run(4f);
         Assert.Equal(9f, left.transform.position.x);
         Assert.Equal(-9f, right.transform.position.x);
         Engine.Run(2.1f);
         Assert.InRange(left.transform.position.x, -9f, -8.5f);
+        Engine.Run(3f);
+        Assert.Equal(new[] { Color.yellow, Color.magenta, Color.red }[Array.IndexOf(sizes, hit.transform.localScale.x)], hit.GetComponent<SpriteRenderer>().color);
         Assert.Single(Engine.Errors);
     }
 
@@ -94,7 +100,40 @@ public class ArcadeTests
         Assert.InRange(Time.time - start, 4.7f, 7.8f);
         Assert.Equal("GoDown", first.GetComponent<Animator>().state);
         Assert.NotEmpty(Up("Rotating"));
+        // The count follows the targets up (one more while a pick is retried), so they keep coming.
+        for (int i = 0; i < 3600; i++)
+        {
+            Engine.Step();
+            Assert.InRange(manager.activeTargets, 0, Up("Rotating").Length + 1);
+        }
         Assert.Single(Engine.Errors);
+    }
+
+    [Fact]
+    public void A_rotating_target_shot_just_before_its_timeout_frees_its_slot_once()
+    {
+        // The same start twice: the first target left to its timeout, then shot 0.25 s before it.
+        int[] counted = new int[2];
+        float timeout = 0;
+        for (int run = 0; run < 2; run++)
+        {
+            Arcade("Rotating");
+            GameObject first = Assert.Single(Up("Rotating"));
+            if (run == 0)
+            {
+                Fresh.Until(() => first.GetComponent<Animator>().state == "GoDown", 8f);
+                timeout = Time.time;
+                Engine.Run(0.25f);
+            }
+            else
+            {
+                Engine.Run(timeout - 0.25f - Time.time);
+                for (int i = 0; i < 3; i++) first.transform.GetChild(0).SendMessage("ReduceHP");
+                Engine.Run(0.5f);
+            }
+            counted[run] = Fresh.Get<RotatingTargetManager>("LevelManager").activeTargets;
+        }
+        Assert.Equal(counted[0], counted[1]);
     }
 
     [Fact]
