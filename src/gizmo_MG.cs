@@ -30,7 +30,7 @@ public class gizmo_MG : MonoBehaviour
 	private AudioSource aud;
 
 	public static bool prstDole = false;
-	bool rotiran = false;
+	bool rotiran = false, rotiran2 = false;
 
 	bool L1, L2, L3;
 
@@ -132,7 +132,7 @@ public class gizmo_MG : MonoBehaviour
 			lockedYPosition = 0f;
 			screenPoint = Camera.main.WorldToScreenPoint (gameObject.transform.position);
 			// Using zero for y keeps the drag horizontal, so only the mouse x moves the handle.
-			offset = gameObject.transform.localPosition - Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, lockedYPosition, screenPoint.z));
+			offset = gameObject.transform.localPosition * Skala - Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, lockedYPosition, screenPoint.z));
 	}
 	
 	void OnMouseDrag()
@@ -156,7 +156,7 @@ public class gizmo_MG : MonoBehaviour
 
 		// The bands below are non-empty only when XlockMax is negative. With XlockMax = -1, the
 		// first is -0.383 to -0.333 and the second is -0.769 to -0.625. Crossing each band gives
-		// one shake, since rotiran blocks repeats until the handle leaves it.
+		// one shake: rotiran (rotiran2 for the second) blocks repeats until the handle leaves it.
 		if(transform.localPosition.x >= XlockMax/2.61)
 		{
 
@@ -186,18 +186,18 @@ public class gizmo_MG : MonoBehaviour
 						L1 = false;
 
 
-						if(!rotiran)
+						if(!rotiran2)
 						{
 							shakeRotate.rotate = 0.88f;
 							shakeRotate.rotateFloat = 0.016f;
 						}
-						rotiran = true;
+						rotiran2 = true;
 
 				}else
-						rotiran = false;
+						rotiran2 = false;
 
 		}else
-				rotiran = false;
+				rotiran2 = false;
 
 			if(isOn)
 			{

@@ -11,6 +11,7 @@ public class shakeRotate : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
+        this.init = GameObject.Find("_init");
         if (this.init != null) {
             shakeRotate.slowMotion = main_init.checkKontrole_b[2];
             this.mirror = main_init.checkKontrole_b[3];

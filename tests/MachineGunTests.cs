@@ -210,6 +210,29 @@ public class MachineGunTests
         Assert.Equal(counts ? 2 : 1, Fresh.Get<AudioSource>("rel_button").plays);
     }
 
+    // Pressed where it was left halfway, the handle follows the pointer from there.
+    [Fact]
+    public void A_drag_from_a_handle_left_halfway_starts_where_it_is()
+    {
+        Host host = Scene();
+        Stroke(host, -0.5f);
+        host.Press("Handle", new Vector3(1060, 640, 0));
+        Engine.Drag(new Vector3(1000, 640, 0));
+        Engine.Step();
+        Assert.Equal(-0.8f, Host.Find("Handle").transform.localPosition.x, 3);
+    }
+
+    // The options' mirror setting tilts the gun the other way as the panel closes at the start.
+    [Fact]
+    public void The_mirror_option_tilts_the_gun_the_other_way()
+    {
+        Fresh.Start();
+        main_init.checkKontrole_b[3] = true;
+        Engine.LoadScene("MachineGun");
+        Engine.Run(0.7f);
+        Assert.True(Host.Find("MasterParent").transform.eulerAngles.z > 180f);
+    }
+
     [Fact]
     public void J26_ReloadBack_and_ReloadFwd_messages_rack_the_handle_by_animation()
     {
