@@ -62,20 +62,8 @@ public class bz_bullet : MonoBehaviour
         if (granade_loaded==false)
         {
             UbaciMetak();
-            StartCoroutine(ZvukKasni());
         }//gr aloaded
         else
-        {
-            GameObject gadd1_go = GameObject.Find("bz_011_bulletB(Clone)");
-            if (gadd1_go != null)
-            {
-                AudioSource sr = gadd1_go.GetComponent<AudioSource>();
-                sr.PlayOneShot(Locked);
-            }
-        }
-
-
-        if (granade_loaded == true)
         {
             GameObject gadd1_go = GameObject.Find("bz_011_bulletB(Clone)");
             if (gadd1_go != null)

@@ -272,8 +272,8 @@ void Start()
                 Debug.Log ("BulletInBarrel  1");
             }
         }
-        // Cleared here so the next eject counts from zero. This happens after shellwait and
-        // bulletwait have finished reading them (0.37+0.15n and 0.25+0.15n s).
+        // Cleared here so the next eject counts from zero. shellwait and bulletwait copy them
+        // before their loops, which can run past this point at a low frame rate.
         brojac = 0;
         brojac2 = 0;
         Debug.Log("metakint je " + guncontrol.metakint);
@@ -314,7 +314,7 @@ void Start()
             brojac = brojac + 1;
         
 		yield return new WaitForSeconds(0.37f);
-		for (int i = 0; i < brojac; i++)
+		for (int i = 0, n = brojac; i < n; i++)
 		{
 		yield return new WaitForSeconds(0.15f);
         Prazni.Play();
@@ -348,7 +348,7 @@ void Start()
 
 		yield return new WaitForSeconds(0.25f);
 
-		for (int i = 0; i < brojac2; i++)
+		for (int i = 0, n = brojac2; i < n; i++)
 		{
             yield return new WaitForSeconds(0.15f);
             GetComponent<AudioSource>().PlayOneShot(Puni);

@@ -128,6 +128,7 @@ public class lockSC : MonoBehaviour {
 		else if (locktrig) {
 
    			StopCoroutine("NeedHelp");
+			guncontrol.helpAnimRun = false;
 			BurenceZat.Play ();
 
             if (!lockSingle) {

@@ -92,6 +92,20 @@ public class WeaponScenesTests
         Assert.Empty(Engine.Errors);
     }
 
+    /// <summary>The load message, on its own or while a dragged-in grenade is going in.</summary>
+    [Theory]
+    [InlineData(false, "GranUlazi2")]
+    [InlineData(true, "GranUlazi")]
+    public void Bazooka_load_message_plays_the_grenade_sound_once(bool dropped, string clip)
+    {
+        Host host = Load("Bazooka");
+        if (dropped) DropGrenade(host, Tube);
+        Host.Find(Grenade).SendMessage("DodajMetak");
+        Engine.Run(0.5f);
+        Assert.Equal((clip, "1/1", 1, true), (Clip(Grenade), Count, Sound(Grenade).plays, bz_bullet.bz_loaded));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void Every_fourth_bazooka_launch_asks_for_an_interstitial()
     {
