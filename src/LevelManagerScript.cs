@@ -235,7 +235,7 @@ public class LevelManagerScript : MonoBehaviour
 			if (afterRewardVideo.activeSelf) { ClaimBonusAfterVideo(); return; }
 			if (videoAdMenu.activeSelf) { SkipWatchingVideo(); return; }
 			StopCoroutine(DeactivateFlash());
-			StopCoroutine(hideRoutine);
+			if (hideRoutine != null) StopCoroutine(hideRoutine);
 			StopCoroutine("AfterRecoil");
 			starParticles.SetActive(false);
 			sceneImage.SetActive(false);
@@ -322,7 +322,7 @@ public class LevelManagerScript : MonoBehaviour
 			SceneBG.SetActive(true);
 			cloudManager.GetComponent<CloudManagerScript>().ClearSkies();
 			// Stops the running timer, also one still waiting for the first reload.
-			StopCoroutine(timeRoutine);
+			if (timeRoutine != null) StopCoroutine(timeRoutine);
 			updateTime = false;
 		}
 		else if (Input.GetKeyDown(KeyCode.Space))
@@ -1262,7 +1262,7 @@ public class LevelManagerScript : MonoBehaviour
 		watchedVideo = false;
 		starParticles.SetActive(false);
 		breathBar.SetActive(false);
-		StopCoroutine(hideRoutine);
+		if (hideRoutine != null) StopCoroutine(hideRoutine);
 		Destroy(gun);
 		for (int i = 2; i < precisionTarget.transform.childCount; i++)
 		{
@@ -1416,7 +1416,7 @@ public class LevelManagerScript : MonoBehaviour
 		{
 			if (afterRewardVideo.activeSelf) { ClaimBonusAfterVideo(); return; }
 			if (videoAdMenu.activeSelf) { SkipWatchingVideo(); return; }
-			StopCoroutine(hideRoutine);
+			if (hideRoutine != null) StopCoroutine(hideRoutine);
 			starParticles.SetActive(false);
 			sceneImage.SetActive(false);
 			if (roundOver.activeSelf)
@@ -1492,7 +1492,7 @@ public class LevelManagerScript : MonoBehaviour
 			if (gun != null)
 				Destroy(gun);
 			SceneBG.SetActive(true);
-			StopCoroutine(timeRoutine);
+			if (timeRoutine != null) StopCoroutine(timeRoutine);
 			updateTime = false;
 			cloudManager.GetComponent<CloudManagerScript>().ClearSkies();
 		}

@@ -41,7 +41,12 @@ namespace UnityEngine
             foreach (Coroutine c in routines.Where(c => c.methodName == methodName && !c.isInvoke).ToList()) c.Stop();
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
+        /// <summary>Like the engine, a null routine throws.</summary>
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            routine.Stop();
+        }
 
         public void StopAllCoroutines()
         {
