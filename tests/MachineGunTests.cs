@@ -57,7 +57,7 @@ public class MachineGunTests
     }
 
     [Fact]
-    public void J25_swipes_open_and_close_the_panel_toward_its_state_only_the_pitch_and_opening_after_four_magazines_of_shots_asks_for_an_interstitial()
+    public void Swipes_open_and_close_the_panel_toward_its_state_only_the_pitch_and_opening_after_four_magazines_of_shots_asks_for_an_interstitial()
     {
         Host host = Scene();
         Animation cover = Fresh.Get<Animation>("PanelUp");
@@ -130,7 +130,7 @@ public class MachineGunTests
     }
 
     [Fact]
-    public void J26_the_first_back_stroke_chambers_a_round_later_strokes_spend_one_each_and_at_0_the_chamber_empties()
+    public void The_first_back_stroke_chambers_a_round_later_strokes_spend_one_each_and_at_0_the_chamber_empties()
     {
         Host host = Scene();
         AudioSource aud = Fresh.Get<AudioSource>("rel_button");
@@ -234,7 +234,7 @@ public class MachineGunTests
     }
 
     [Fact]
-    public void J26_ReloadBack_and_ReloadFwd_messages_rack_the_handle_by_animation()
+    public void ReloadBack_and_ReloadFwd_messages_rack_the_handle_by_animation()
     {
         Host host = Scene();
         GameObject handle = Host.Find("Handle");

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The range's menus: weapon browser, level list, briefing, settings, leaderboard,
-/// device calls and localisation (J7, J8, J9, J18, J19 menu side, J20, J23).</summary>
+/// device calls and localisation.</summary>
 public class MenuTests
 {
     static string Text(string name) => Fresh.Get<Text>(name).text;

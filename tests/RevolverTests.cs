@@ -65,7 +65,7 @@ public class RevolverTests
     [Theory]
     [InlineData("Revolver", "lockrotate", "chamberstart", "lockrotatestop", "chamberstop", 60, 120)]
     [InlineData("RevolverSingle", "locksingle", "", "locksingleBack", "", 0, 0)]
-    public void J27_a_lock_tap_opens_and_the_next_closes_the_cylinder_stepping_metakid_back_and_forward(
+    public void A_lock_tap_opens_and_the_next_closes_the_cylinder_stepping_metakid_back_and_forward(
         string scene, string open, string cylinderOpen, string close, string cylinderClose, int openId, int closeId)
     {
         Host host = Load(scene);
@@ -126,7 +126,7 @@ public class RevolverTests
     }
 
     [Fact]
-    public void J28_round_taps_load_one_each_not_past_bulletnumber_and_the_speed_loader_fills_an_empty_cylinder()
+    public void Round_taps_load_one_each_not_past_bulletnumber_and_the_speed_loader_fills_an_empty_cylinder()
     {
         Host host = Load();
         host.Tap("Round");
@@ -158,7 +158,7 @@ public class RevolverTests
     }
 
     [Fact]
-    public void J29_the_eject_rod_empties_the_open_cylinder_with_one_sound_per_live_round_and_per_shell()
+    public void The_eject_rod_empties_the_open_cylinder_with_one_sound_per_live_round_and_per_shell()
     {
         Host host = Load();
         Reload(host);
@@ -215,7 +215,7 @@ public class RevolverTests
     }
 
     [Fact]
-    public void J30_a_trigger_press_turns_the_cylinder_and_fires_the_live_round_there_else_only_clicks()
+    public void A_trigger_press_turns_the_cylinder_and_fires_the_live_round_there_else_only_clicks()
     {
         Host host = Load();
         host.Tap("Lock");
@@ -236,7 +236,7 @@ public class RevolverTests
     }
 
     [Fact]
-    public void J30_no_shot_with_the_cylinder_open_and_a_cocked_hammer_turns_one_chamber_so_the_pull_does_not_turn_again()
+    public void No_shot_with_the_cylinder_open_and_a_cocked_hammer_turns_one_chamber_so_the_pull_does_not_turn_again()
     {
         Host host = Load();
         host.Tap("Lock");
@@ -257,7 +257,7 @@ public class RevolverTests
     }
 
     [Fact]
-    public void J30_the_single_shot_gun_fires_only_once_the_hammer_is_half_then_fully_cocked()
+    public void The_single_shot_gun_fires_only_once_the_hammer_is_half_then_fully_cocked()
     {
         Host host = Load("RevolverSingle");
         host.Tap("Lock");

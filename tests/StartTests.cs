@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Scenes 0 and 1: first start, the download prompt, the download, the cached start and
-/// a failed download (J1 to J5).</summary>
+/// a failed download.</summary>
 public class StartTests
 {
     static string Text(string name) => Fresh.Get<Text>(name).text;
