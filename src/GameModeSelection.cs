@@ -34,23 +34,23 @@ public class GameModeSelection : MonoBehaviour
   /// </summary>
   public void Awake()
   {
-    GameModeSelection.totalStarts = 0;
-    GameModeSelection.nextButtonAudio = this.aclip;
-    if (!GameModeSelection.FirstLoading)
-      UnityEngine.Object.DontDestroyOnLoad(this.transform.gameObject);
-    GameModeSelection.GameMode = 5;
-    GameModeSelection.PassSelection = false;
+    totalStarts = 0;
+    nextButtonAudio = aclip;
+    if (!FirstLoading)
+      DontDestroyOnLoad(transform.gameObject);
+    GameMode = 5;
+    PassSelection = false;
   }
 
   public void SetGameMode(int _GameMode)
   {
-    GameModeSelection.GameMode = _GameMode;
+    GameMode = _GameMode;
   }
 
   public void PlayBackAudio()
   {
-    this.GetComponent<AudioSource>().clip = GameModeSelection.nextButtonAudio;
-    this.GetComponent<AudioSource>().Play();
+    GetComponent<AudioSource>().clip = nextButtonAudio;
+    GetComponent<AudioSource>().Play();
   }
 
   /// <summary>
@@ -59,50 +59,50 @@ public class GameModeSelection : MonoBehaviour
   /// </summary>
   public static void ParseXML()
   {
-    if (GameModeSelection.xmlParsed)
+    if (xmlParsed)
       return;
-    UnityEngine.Debug.Log("PARSING XML");
+    Debug.Log("PARSING XML");
     XmlDocument xmlDocument = new XmlDocument();
     // A null resolver stops the document from fetching external DTDs or entities.
     xmlDocument.XmlResolver = null;
     xmlDocument.LoadXml(PlayerPrefs.GetString("levelsxml"));
-    XmlNodeList elementsByTagName1 = xmlDocument.GetElementsByTagName("pistolLevel");
-    XmlNodeList elementsByTagName2 = xmlDocument.GetElementsByTagName("rifleLevel");
-    XmlNodeList elementsByTagName3 = xmlDocument.GetElementsByTagName("sniperLevel");
+    XmlNodeList pistolNodes = xmlDocument.GetElementsByTagName("pistolLevel");
+    XmlNodeList rifleNodes = xmlDocument.GetElementsByTagName("rifleLevel");
+    XmlNodeList sniperNodes = xmlDocument.GetElementsByTagName("sniperLevel");
     // Fields are written straight into array slots, so PrecisionLevel has to be a value type.
-    GameModeSelection.pistolLevels = new PrecisionLevel[50];
-    GameModeSelection.rifleLevels = new PrecisionLevel[50];
-    GameModeSelection.sniperLevels = new PrecisionLevel[30];
+    pistolLevels = new PrecisionLevel[50];
+    rifleLevels = new PrecisionLevel[50];
+    sniperLevels = new PrecisionLevel[30];
     // One loop fills pistol and rifle together, so both node lists need at least 50 entries. A
     // shorter list ends in an exception.
-    for (int index = 0; index < GameModeSelection.pistolLevels.Length; ++index)
+    for (int index = 0; index < pistolLevels.Length; ++index)
     {
       // Child 0 is skipped. Children 1–5 are distance, ammo, score, timer flag and time, in that
       // order.
-      GameModeSelection.pistolLevels[index].targetDistance = int.Parse(elementsByTagName1[index].ChildNodes.Item(1).InnerText);
-      GameModeSelection.pistolLevels[index].numberOfAmmo = int.Parse(elementsByTagName1[index].ChildNodes.Item(2).InnerText);
-      GameModeSelection.pistolLevels[index].reqScore = int.Parse(elementsByTagName1[index].ChildNodes.Item(3).InnerText);
+      pistolLevels[index].targetDistance = int.Parse(pistolNodes[index].ChildNodes.Item(1).InnerText);
+      pistolLevels[index].numberOfAmmo = int.Parse(pistolNodes[index].ChildNodes.Item(2).InnerText);
+      pistolLevels[index].reqScore = int.Parse(pistolNodes[index].ChildNodes.Item(3).InnerText);
       // Only "true" or "false" in any letter case is accepted; anything else throws.
-      GameModeSelection.pistolLevels[index].useTimer = Convert.ToBoolean(elementsByTagName1[index].ChildNodes.Item(4).InnerText);
-      GameModeSelection.pistolLevels[index].time = int.Parse(elementsByTagName1[index].ChildNodes.Item(5).InnerText);
-      GameModeSelection.pistolLevels[index].breathMultiplier = 1f;
-      GameModeSelection.rifleLevels[index].targetDistance = int.Parse(elementsByTagName2[index].ChildNodes.Item(1).InnerText);
-      GameModeSelection.rifleLevels[index].numberOfAmmo = int.Parse(elementsByTagName2[index].ChildNodes.Item(2).InnerText);
-      GameModeSelection.rifleLevels[index].reqScore = int.Parse(elementsByTagName2[index].ChildNodes.Item(3).InnerText);
-      GameModeSelection.rifleLevels[index].useTimer = Convert.ToBoolean(elementsByTagName2[index].ChildNodes.Item(4).InnerText);
-      GameModeSelection.rifleLevels[index].time = int.Parse(elementsByTagName2[index].ChildNodes.Item(5).InnerText);
-      GameModeSelection.rifleLevels[index].breathMultiplier = 1f;
+      pistolLevels[index].useTimer = Convert.ToBoolean(pistolNodes[index].ChildNodes.Item(4).InnerText);
+      pistolLevels[index].time = int.Parse(pistolNodes[index].ChildNodes.Item(5).InnerText);
+      pistolLevels[index].breathMultiplier = 1f;
+      rifleLevels[index].targetDistance = int.Parse(rifleNodes[index].ChildNodes.Item(1).InnerText);
+      rifleLevels[index].numberOfAmmo = int.Parse(rifleNodes[index].ChildNodes.Item(2).InnerText);
+      rifleLevels[index].reqScore = int.Parse(rifleNodes[index].ChildNodes.Item(3).InnerText);
+      rifleLevels[index].useTimer = Convert.ToBoolean(rifleNodes[index].ChildNodes.Item(4).InnerText);
+      rifleLevels[index].time = int.Parse(rifleNodes[index].ChildNodes.Item(5).InnerText);
+      rifleLevels[index].breathMultiplier = 1f;
     }
-    for (int index = 0; index < GameModeSelection.sniperLevels.Length; ++index)
+    for (int index = 0; index < sniperLevels.Length; ++index)
     {
-      GameModeSelection.sniperLevels[index].targetDistance = int.Parse(elementsByTagName3[index].ChildNodes.Item(1).InnerText);
-      GameModeSelection.sniperLevels[index].numberOfAmmo = int.Parse(elementsByTagName3[index].ChildNodes.Item(2).InnerText);
-      GameModeSelection.sniperLevels[index].reqScore = int.Parse(elementsByTagName3[index].ChildNodes.Item(3).InnerText);
-      GameModeSelection.sniperLevels[index].useTimer = Convert.ToBoolean(elementsByTagName3[index].ChildNodes.Item(4).InnerText);
-      GameModeSelection.sniperLevels[index].time = int.Parse(elementsByTagName3[index].ChildNodes.Item(5).InnerText);
-      GameModeSelection.sniperLevels[index].breathMultiplier = 1f;
+      sniperLevels[index].targetDistance = int.Parse(sniperNodes[index].ChildNodes.Item(1).InnerText);
+      sniperLevels[index].numberOfAmmo = int.Parse(sniperNodes[index].ChildNodes.Item(2).InnerText);
+      sniperLevels[index].reqScore = int.Parse(sniperNodes[index].ChildNodes.Item(3).InnerText);
+      sniperLevels[index].useTimer = Convert.ToBoolean(sniperNodes[index].ChildNodes.Item(4).InnerText);
+      sniperLevels[index].time = int.Parse(sniperNodes[index].ChildNodes.Item(5).InnerText);
+      sniperLevels[index].breathMultiplier = 1f;
     }
-    GameModeSelection.xmlParsed = true;
+    xmlParsed = true;
   }
 
   /// <summary>
@@ -111,16 +111,16 @@ public class GameModeSelection : MonoBehaviour
   /// </summary>
   public static bool DaLiImaVideo()
   {
-    UnityEngine.Debug.Log("DaLiImaVideo");
+    Debug.Log("DaLiImaVideo");
     if (!Application.isEditor)
     {
       using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
       {
         using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
-          androidJavaObject.Call("ImaLiVideoReward", new object[1] { string.Empty });
+          androidJavaObject.Call("ImaLiVideoReward", string.Empty);
       }
     }
-    return GameModeSelection.imaRewardVideo;
+    return imaRewardVideo;
   }
 
   public static void PrikaziRewardVideo()
@@ -130,28 +130,28 @@ public class GameModeSelection : MonoBehaviour
       using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
       {
         using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
-          androidJavaObject.Call("ShowRewardVide0", new object[1] { string.Empty });
+          androidJavaObject.Call("ShowRewardVide0", string.Empty);
       }
     }
   }
 
   public void IzAS_statusRewardVideo(string ima)
   {
-    UnityEngine.Debug.Log("IZ_AS_DaLiImaVideo");
+    Debug.Log("IZ_AS_DaLiImaVideo");
     // Only the exact string "ima" means a video is available. Any other value clears both flags.
     if (ima.Equals("ima"))
     {
-      UnityEngine.Debug.Log("Udje li u IZ_AS_DaLiImaVideo then grana");
-      GameModeSelection.imaRewardVideo = true;
+      Debug.Log("Udje li u IZ_AS_DaLiImaVideo then grana");
+      imaRewardVideo = true;
       LevelManagerScript.Instance.hasRewardVideo = true;
-      UnityEngine.Debug.Log("IZ_AS_DaLiImaVideo u da grani imaVideo: " + GameModeSelection.imaRewardVideo);
+      Debug.Log("IZ_AS_DaLiImaVideo u da grani imaVideo: " + imaRewardVideo);
     }
     else
     {
-      UnityEngine.Debug.Log("Udje li u IZ_AS_DaLiImaVideo else grana");
-      GameModeSelection.imaRewardVideo = false;
+      Debug.Log("Udje li u IZ_AS_DaLiImaVideo else grana");
+      imaRewardVideo = false;
       LevelManagerScript.Instance.hasRewardVideo = false;
-      UnityEngine.Debug.Log("IZ_AS_DaLiImaVideo u ne grani imaVideo: " + GameModeSelection.imaRewardVideo);
+      Debug.Log("IZ_AS_DaLiImaVideo u ne grani imaVideo: " + imaRewardVideo);
     }
   }
 
@@ -159,9 +159,9 @@ public class GameModeSelection : MonoBehaviour
   {
     // A cut-short unlock video grants nothing. Any other cut-short video still shows the reward
     // panel, as a full watch does.
-    if (GameModeSelection.unlockWeapon)
+    if (unlockWeapon)
     {
-      UnityEngine.Debug.Log("PREKINUO VIDEO");
+      Debug.Log("PREKINUO VIDEO");
     }
     else
     {
@@ -172,19 +172,19 @@ public class GameModeSelection : MonoBehaviour
       }
       catch (Exception ex)
       {
-        UnityEngine.Debug.Log(ex);
+        Debug.Log(ex);
       }
     }
     // Cleared on every outcome, so the next video defaults to the reward flow.
-    GameModeSelection.unlockWeapon = false;
+    unlockWeapon = false;
   }
 
   public void IzAS_OdgledaoVideo(string ima)
   {
-    UnityEngine.Debug.Log("IZ_AS_OdgledanVideo");
-    if (GameModeSelection.unlockWeapon)
+    Debug.Log("IZ_AS_OdgledanVideo");
+    if (unlockWeapon)
     {
-      UnityEngine.Object.FindObjectOfType<Panel_Main_Menu2>().Unlock();
+      FindObjectOfType<Panel_Main_Menu2>().Unlock();
     }
     else
     {
@@ -194,9 +194,9 @@ public class GameModeSelection : MonoBehaviour
       }
       catch (Exception ex)
       {
-        UnityEngine.Debug.Log(ex);
+        Debug.Log(ex);
       }
     }
-    GameModeSelection.unlockWeapon = false;
+    unlockWeapon = false;
   }
 }
