@@ -15,10 +15,10 @@ public class PanelUp_MG : MonoBehaviour {
 	private bool OnClick;
 	public static  bool panelOpen;
 	public AudioClip on,on2, off;
-    private MonoBehaviour scripta;
+    private MonoBehaviour shakeScript;
 
 	void Start () {
-			scripta = GameObject.Find("MasterParent").GetComponent<shakeRotate>();
+			shakeScript = GameObject.Find("MasterParent").GetComponent<shakeRotate>();
 			aud = GameObject.Find("PanelDown").GetComponent<AudioSource>();
 			aud.pitch = 1.3f;
 			OnClick=false;
@@ -50,7 +50,7 @@ public class PanelUp_MG : MonoBehaviour {
 	/// span.
 	/// </summary>
 	IEnumerator ClosePanel(){
-			scripta.enabled = true;
+			shakeScript.enabled = true;
 			yield return new WaitForSeconds(0.55f);
 			buttAud.pitch = 0.8f;
 			buttAud.PlayOneShot (on2);
@@ -61,11 +61,11 @@ public class PanelUp_MG : MonoBehaviour {
 			shakeRotate.rotateFloat =0.04f;
 			shakeRotate.rotate = 0.0f;
 			yield return new WaitForSeconds(0.35f);
-			scripta.enabled = false;
+			shakeScript.enabled = false;
 	}
 	
 	IEnumerator Shake(){
-		scripta.enabled = true;
+		shakeScript.enabled = true;
 		yield return new WaitForSeconds(0.4f);
 		shakeRotate.rotate=-1;
 		shakeRotate.rotateFloat =0.05f;
@@ -73,7 +73,7 @@ public class PanelUp_MG : MonoBehaviour {
 		shakeRotate.rotateFloat =0.04f;
 		shakeRotate.rotate = 0.0f;
 		yield return new WaitForSeconds(0.35f);
-		scripta.enabled = false;
+		shakeScript.enabled = false;
 	}
 		
 	void OnMouseUp() {

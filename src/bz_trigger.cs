@@ -24,7 +24,7 @@ public class bz_trigger : MonoBehaviour
     /// </summary>
     public static bool fired;
     private GameObject hg_go;
-    private Animation bta;
+    private Animation recoilAnimation;
     private int P;
 
     //sound
@@ -47,15 +47,15 @@ public class bz_trigger : MonoBehaviour
     {
         if (main_init._unlimitAmmo == true)
         {
-            GameObject bullet_sp_go = GameObject.Find("txt_bullets_num");
-            UnityEngine.UI.Text st = bullet_sp_go.GetComponent<UnityEngine.UI.Text>();
+            GameObject bullet_bz_go = GameObject.Find("txt_bullets_num");
+            UnityEngine.UI.Text st = bullet_bz_go.GetComponent<UnityEngine.UI.Text>();
             st.text = "1/1";
         }
         else
         if (fired == true)
         {
-            GameObject bullet_sp_go = GameObject.Find("txt_bullets_num");
-            UnityEngine.UI.Text st = bullet_sp_go.GetComponent<UnityEngine.UI.Text>();
+            GameObject bullet_bz_go = GameObject.Find("txt_bullets_num");
+            UnityEngine.UI.Text st = bullet_bz_go.GetComponent<UnityEngine.UI.Text>();
             st.text = "0/1";
         }
 
@@ -72,7 +72,7 @@ public class bz_trigger : MonoBehaviour
         fired = false;
 
         hg_go = GameObject.Find("MasterParent");
-        bta = hg_go.GetComponent<Animation>();
+        recoilAnimation = hg_go.GetComponent<Animation>();
 
         Vector3 poz = GameObject.Find("MasterParent_drag").transform.position;
 
@@ -90,8 +90,8 @@ public class bz_trigger : MonoBehaviour
             go.transform.localScale = new Vector3(1f, 1f, 1f);
         }
 
-        GameObject bullet_sp_go = GameObject.Find("txt_bullets_num");
-        UnityEngine.UI.Text st2 = bullet_sp_go.GetComponent<UnityEngine.UI.Text>();
+        GameObject bullet_bz_go = GameObject.Find("txt_bullets_num");
+        UnityEngine.UI.Text st2 = bullet_bz_go.GetComponent<UnityEngine.UI.Text>();
         // The counter reads 0/1 until a grenade is loaded.
         st2.text = "0/1";
     }	
@@ -154,9 +154,9 @@ public class bz_trigger : MonoBehaviour
         bz_clicked = true;
         bz_bullet.bz_loaded=false;
 
-        bta["bazooka_recoil"].normalizedTime = 0;   //rucn play anima s param (ide u nazad vrijedn, pa se vraca)
-        bta["bazooka_recoil"].speed = 1f;
-        bta.CrossFade ("bazooka_recoil");
+        recoilAnimation["bazooka_recoil"].normalizedTime = 0;   //rucn play anima s param (ide u nazad vrijedn, pa se vraca)
+        recoilAnimation["bazooka_recoil"].speed = 1f;
+        recoilAnimation.CrossFade ("bazooka_recoil");
 
         // The launch animation waits 0.16 s so it follows the recoil kick.
         yield return new WaitForSeconds(0.16f);
@@ -200,8 +200,8 @@ public class bz_trigger : MonoBehaviour
         {
             bz_clicked = false;
 
-            GameObject bullet_sp_go = GameObject.Find("txt_bullets_num");
-            UnityEngine.UI.Text st = bullet_sp_go.GetComponent<UnityEngine.UI.Text>();
+            GameObject bullet_bz_go = GameObject.Find("txt_bullets_num");
+            UnityEngine.UI.Text st = bullet_bz_go.GetComponent<UnityEngine.UI.Text>();
             st.text = "0/1";
         }
     }

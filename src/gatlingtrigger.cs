@@ -25,8 +25,8 @@ public class gatlingtrigger : MonoBehaviour {
 
 		if (gizmo_MG.OnceReloaded && bulletsNo_MG.Bullets > 0 && !PanelUp_MG.panelOpen)
 		{
-			GameObject objectD = GameObject.Find("gui_bullets");
-			bulletsNo_MG gui_text = (bulletsNo_MG)objectD.GetComponent(typeof(bulletsNo_MG));
+			GameObject guiBullets = GameObject.Find("gui_bullets");
+			bulletsNo_MG gui_text = (bulletsNo_MG)guiBullets.GetComponent(typeof(bulletsNo_MG));
 			gui_text.dec_bulets();
 			P++;
 			trigger_sr.PlayOneShot(GunShot);

@@ -16,7 +16,7 @@ public class gizmo_MG : MonoBehaviour
 	private float lockedYPosition;
 	
 	GameObject MetakEff;
-	private Animator repetA;
+	private Animator relButtonAnimator;
 	GameObject objectB;
 
 	public GameObject metakCev;
@@ -57,14 +57,13 @@ public class gizmo_MG : MonoBehaviour
 			rotiran = false;
 		NaKlik = false;
 		metakCev.GetComponent<SpriteRenderer> ().enabled = false;
-		GameObject objectB = GameObject.Find ("rel_button");
-		repetA = objectB.GetComponent<Animator> ();
-		GameObject objectBb = GameObject.Find ("rel_button");
-		aud = objectBb.GetComponent<AudioSource> ();
+		GameObject relButton = GameObject.Find ("rel_button");
+		relButtonAnimator = relButton.GetComponent<Animator> ();
+		aud = relButton.GetComponent<AudioSource> ();
 		aud.pitch = 1.1f;
 		reloaded = false;
 		OnceReloaded = false;
-		relAnim = objectB.GetComponent<Animation> ();
+		relAnim = relButton.GetComponent<Animation> ();
 	}
 
 
@@ -124,7 +123,7 @@ public class gizmo_MG : MonoBehaviour
 			L2 = true;
 		isOn = true;
 			prstDole = true;
-			repetA.speed = 0;
+			relButtonAnimator.speed = 0;
 				// Drag positions are set by hand, so the Animator is off while the handle is held.
 				// OnMouseUp turns it back on.
 				GetComponent<Animator> ().enabled = false;
@@ -260,8 +259,8 @@ public class gizmo_MG : MonoBehaviour
 					{
 						StartCoroutine("WaitCaure");
 						StartCoroutine(Bullets_Fall());
-						GameObject objectD = GameObject.Find("gui_bullets");
-						bulletsNo_MG gui_text = (bulletsNo_MG)objectD.GetComponent(typeof(bulletsNo_MG));
+						GameObject guiBullets = GameObject.Find("gui_bullets");
+						bulletsNo_MG gui_text = (bulletsNo_MG)guiBullets.GetComponent(typeof(bulletsNo_MG));
 						gui_text.dec_bulets();
 					}
 				}
@@ -331,8 +330,8 @@ public class gizmo_MG : MonoBehaviour
 		{
 			shakeRotate.rotateFloat = 0.03f;
 			shakeRotate.rotate = 0f;
-			repetA.speed = 1;
-			repetA.Play("rel_part_fwd");
+			relButtonAnimator.speed = 1;
+			relButtonAnimator.Play("rel_part_fwd");
 
 		}
 

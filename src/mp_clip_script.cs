@@ -42,14 +42,14 @@ public class mp_clip_script : MonoBehaviour
 			}
 		
 			GameObject myUIControl = GameObject.Find("mp7_gui_bullets");
-			mp7_bullets scriptB2 = (mp7_bullets) myUIControl.GetComponent(typeof(mp7_bullets));
+			mp7_bullets mp7Bullets = (mp7_bullets) myUIControl.GetComponent(typeof(mp7_bullets));
 			
 			// Removing the clip empties the count, but 1 is kept while mp_OnceReloaded is true.
-			scriptB2.set_bulets_mp7(0);
+			mp7Bullets.set_bulets_mp7(0);
 			
 			if (mp_reload.mp_OnceReloaded == true) 
 			{
-				scriptB2.set_bulets_mp7(1);
+				mp7Bullets.set_bulets_mp7(1);
 			}
 			
         }//clip
@@ -61,15 +61,15 @@ public class mp_clip_script : MonoBehaviour
             StartCoroutine(Shake());
 
             GameObject myUIControl = GameObject.Find("mp7_gui_bullets");
-            mp7_bullets scriptB2 = (mp7_bullets) myUIControl.GetComponent(typeof(mp7_bullets));
+            mp7_bullets mp7Bullets = (mp7_bullets) myUIControl.GetComponent(typeof(mp7_bullets));
 			// Inserting gives 30 from 0, or 31 from 1. Any other count is left unchanged.
 			if (mp7_bullets.Bullets_MP7 == 0)  
 			{
-				 scriptB2.set_bulets_mp7(30);
+				 mp7Bullets.set_bulets_mp7(30);
 			}
 			if (mp7_bullets.Bullets_MP7 == 1)  
 			{
-				 scriptB2.set_bulets_mp7(31);
+				 mp7Bullets.set_bulets_mp7(31);
 			}
         }//clip
     }

@@ -26,8 +26,8 @@ public class mp_trigger : MonoBehaviour {
 		if (mp_reload.mp_OnceReloaded == true && mp7_bullets.Bullets_MP7 > 0)
 		{
 			GameObject myUIControl = GameObject.Find("mp7_gui_bullets");
-			mp7_bullets scriptB2 = (mp7_bullets) myUIControl.GetComponent(typeof(mp7_bullets));
-			scriptB2.dec_bulets_mp7();
+			mp7_bullets mp7Bullets = (mp7_bullets) myUIControl.GetComponent(typeof(mp7_bullets));
+			mp7Bullets.dec_bulets_mp7();
 			P++;
 			mp_tr_sr.PlayOneShot(GunShot);
 		}

@@ -19,14 +19,14 @@ public class sp_clip_button : MonoBehaviour {
 	{
 		AudioSource sp_clip_sr = GetComponent<AudioSource>();
 		GameObject myUIControl = GameObject.Find("spas_gui_bullets");
-		spas_bullets scriptB2 = (spas_bullets) myUIControl.GetComponent(typeof(spas_bullets));
+		spas_bullets spasBullets = (spas_bullets) myUIControl.GetComponent(typeof(spas_bullets));
 
 		if (sp_clip == true)
 		{
 			sp_clip = false;
 			sp_clip_sr.PlayOneShot(clip_out);
 			// Removing the clip empties the count, but 1 is kept while a shell is chambered.
-			scriptB2.set_bulets_spas(sp_reload_right_script.sp_OnceReloaded ? 1 : 0);
+			spasBullets.set_bulets_spas(sp_reload_right_script.sp_OnceReloaded ? 1 : 0);
 		}
 		else
 		{
@@ -34,9 +34,9 @@ public class sp_clip_button : MonoBehaviour {
 			sp_clip_sr.PlayOneShot(clip_in);
 			// Inserting gives 8 from 0, or 9 from 1.
 			if (spas_bullets.Bullets_SP == 0)
-				scriptB2.set_bulets_spas(spas_bullets.max_bullets);
+				spasBullets.set_bulets_spas(spas_bullets.max_bullets);
 			else if (spas_bullets.Bullets_SP == 1)
-				scriptB2.set_bulets_spas(spas_bullets.max_bullets + 1);
+				spasBullets.set_bulets_spas(spas_bullets.max_bullets + 1);
 		}
 	}
 }

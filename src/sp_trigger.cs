@@ -24,7 +24,7 @@ public class sp_trigger : MonoBehaviour
 	private bool opalio_cekaj = false;
     private bool opalio_single_ne_pucaj_vise=false;
     private GameObject hg_go;
-    private Animation bta;
+    private Animation recoilAnimation;
     /// <summary>
     /// Shot counter. Start resets it to 0; it is public static so other scripts can read it.
     /// </summary>
@@ -39,7 +39,7 @@ public class sp_trigger : MonoBehaviour
         sp_clicked = false;
         sp_shooted = false;
         hg_go = GameObject.Find("MasterParent");
-        bta = hg_go.GetComponent<Animation>();
+        recoilAnimation = hg_go.GetComponent<Animation>();
     }
 
 
@@ -159,8 +159,8 @@ public class sp_trigger : MonoBehaviour
 			P++;
 
 			GameObject myUIControl = GameObject.Find("spas_gui_bullets");
-			spas_bullets scriptB2 = (spas_bullets) myUIControl.GetComponent(typeof(spas_bullets));
-			scriptB2.dec_bulets_spas();
+			spas_bullets spasBullets = (spas_bullets) myUIControl.GetComponent(typeof(spas_bullets));
+			spasBullets.dec_bulets_spas();
 
         }//zakljucavanje pucanja
 
@@ -171,15 +171,15 @@ public class sp_trigger : MonoBehaviour
 	{
         // Kick plays forward at speed 12. After 0.04 s it plays backward from the end at -2.9, so
         // the return is about 12/2.9 ≈ 4 times slower than the kick.
-        bta["sp_recoil_back"].normalizedTime= 0; //rucn play anima s param (ide u nazad vrijedn, pa se vraca)
-        bta["sp_recoil_back"].speed = 12f;
-        bta.Play("sp_recoil_back");
+        recoilAnimation["sp_recoil_back"].normalizedTime= 0; //rucn play anima s param (ide u nazad vrijedn, pa se vraca)
+        recoilAnimation["sp_recoil_back"].speed = 12f;
+        recoilAnimation.Play("sp_recoil_back");
 
         yield return new WaitForSeconds(0.04f); 
 
-        bta["sp_recoil_back"].normalizedTime= 1; //inicijal value when you do anim code control
-        bta["sp_recoil_back"].speed = -2.9f;
-        bta.Play("sp_recoil_back");
+        recoilAnimation["sp_recoil_back"].normalizedTime= 1; //inicijal value when you do anim code control
+        recoilAnimation["sp_recoil_back"].speed = -2.9f;
+        recoilAnimation.Play("sp_recoil_back");
 	}
 
 
