@@ -59,7 +59,7 @@ public class mp7_bullets : MonoBehaviour
     {
         Bullets_MP7 = i;
         // Setting exactly 30 also clears mp_OnceReloaded; 31 leaves it as it is.
-        if (Bullets_MP7 == 30)
+        if (Bullets_MP7 == max_bullets)
         {
             mp_reload.mp_OnceReloaded = false;
         }

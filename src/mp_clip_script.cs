@@ -65,11 +65,11 @@ public class mp_clip_script : MonoBehaviour
 			// Inserting gives 30 from 0, or 31 from 1. Any other count is left unchanged.
 			if (mp7_bullets.Bullets_MP7 == 0)  
 			{
-				 mp7Bullets.set_bulets_mp7(30);
+				 mp7Bullets.set_bulets_mp7(mp7_bullets.max_bullets);
 			}
 			if (mp7_bullets.Bullets_MP7 == 1)  
 			{
-				 mp7Bullets.set_bulets_mp7(31);
+				 mp7Bullets.set_bulets_mp7(mp7_bullets.max_bullets + 1);
 			}
         }//clip
     }

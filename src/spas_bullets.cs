@@ -45,15 +45,15 @@ public class spas_bullets : MonoBehaviour
         if (Bullets_SP == 0)
             sp_reload_right_script.sp_OnceReloaded = false;
 
-        if (Bullets_SP == 8)
+        if (Bullets_SP == max_bullets)
             full_sp = true;
 
         // full_sp is true at 8 or 9 shells. At 8 it stays false while the gun is reloaded once and
         // not yet fired.
-        if ((Bullets_SP == 8) && ((sp_reload_right_script.sp_OnceReloaded) == true) && sp_trigger.sp_shooted == false)
+        if ((Bullets_SP == max_bullets) && ((sp_reload_right_script.sp_OnceReloaded) == true) && sp_trigger.sp_shooted == false)
             full_sp = false;
 
-        if (Bullets_SP == 9)
+        if (Bullets_SP == max_bullets + 1)
             full_sp = true;
 }
 

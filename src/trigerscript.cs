@@ -179,7 +179,7 @@ public class trigerscript : MonoBehaviour
 	
 	
 	public void eff () {
-		((Transform)transform.parent.transform.Find("eff_pucaj")).GetComponent<ParticleSystem>().Play();
+		transform.parent.transform.Find("eff_pucaj").GetComponent<ParticleSystem>().Play();
         // Any exception from the global effect hook is swallowed so the particle effect still
         // plays.
         try {
